@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class ScrollingUVs : MonoBehaviour {
+    public int materialIndex = 0;
+    public Vector2 uvAnimationRate = new Vector2(1.0f, 0.0f);
+    public string textureName = "_MainTex";
+
+    Vector2 uvOffset = Vector2.zero;
+
+    void LateUpdate() {
+        // The offset keeps growing while the renderer is hidden, so the texture does not jump back
+        // when shown again.
+        uvOffset += (uvAnimationRate * Time.deltaTime);
+        if (GetComponent<Renderer>().enabled) {
+            // Reading materials makes per-renderer material instances; materialIndex must be
+            // within that array.
+            GetComponent<Renderer>().materials[materialIndex].SetTextureOffset(textureName, uvOffset);
+        }
+    }
+}
