@@ -48,6 +48,8 @@ namespace UnityEngine
 			roots.Clear(); coroutines.Clear(); pendingStart.Clear(); started.Clear(); pendingDestroy.Clear();
 			Time.time = Time.deltaTime = 0f; Time.frameCount = 0;
 			keyUp = keyUpNext = null; QuitRequested = false;
+			Vuforia.VuforiaManager.ResetAll();
+			EngineParts.Reset();
 			PlayerPrefs.Load();
 		}
 

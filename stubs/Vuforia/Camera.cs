@@ -1,0 +1,89 @@
+// Stand-in for Vuforia's camera and engine start-up (VuforiaBehaviour, VuforiaManager, CameraDevice):
+// state flags only, no camera. The instances are created lazily, so clearing the statics resets them.
+using UnityEngine;
+
+namespace Vuforia
+{
+	public class VuforiaBehaviour : MonoBehaviour
+	{
+	}
+
+	public class VuforiaManager
+	{
+		static VuforiaManager instance;
+
+		public static VuforiaManager Instance
+		{
+			get { return instance ?? (instance = new VuforiaManager()); }
+		}
+
+		public bool Initialized { get; private set; }
+
+		/// <summary>Host entry (with Engine.Reset): forgets the engine, camera and tracker state.</summary>
+		public static void ResetAll()
+		{
+			instance = null;
+			CameraDevice.instance = null;
+			TrackerManager.instance = null;
+		}
+
+		public void Init()
+		{
+			this.Initialized = true;
+		}
+
+		public void Deinit()
+		{
+			this.Initialized = false;
+		}
+	}
+
+	public class CameraDevice
+	{
+		public enum FocusMode
+		{
+			FOCUS_MODE_NORMAL,
+			FOCUS_MODE_TRIGGERAUTO,
+			FOCUS_MODE_CONTINUOUSAUTO,
+			FOCUS_MODE_INFINITY,
+			FOCUS_MODE_MACRO,
+		}
+
+		internal static CameraDevice instance;
+
+		public static CameraDevice Instance
+		{
+			get { return instance ?? (instance = new CameraDevice()); }
+		}
+
+		/// <summary>True between Start and Stop / Deinit.</summary>
+		public bool IsActive { get; private set; }
+
+		public FocusMode CurrentFocusMode { get; private set; }
+
+		public bool Start()
+		{
+			this.IsActive = true;
+			return true;
+		}
+
+		public bool Stop()
+		{
+			this.IsActive = false;
+			return true;
+		}
+
+		public bool Deinit()
+		{
+			this.IsActive = false;
+			return true;
+		}
+
+		/// <summary>Every mode is supported.</summary>
+		public bool SetFocusMode(FocusMode mode)
+		{
+			this.CurrentFocusMode = mode;
+			return true;
+		}
+	}
+}
