@@ -74,7 +74,10 @@ public class ARAssetLoader : MonoBehaviour
 
         // The coroutine was started on the CoroutineService, not on this component.
         if (_loading && _loadingCo != null)
-            StopCoroutine(_loadingCo);
+        {
+            Service<CoroutineService>.I.StopCoroutine(_loadingCo);
+            _loading = false;
+        }
 
         DeinitCharacter();
 

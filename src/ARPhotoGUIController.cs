@@ -71,7 +71,7 @@ public class ARPhotoGUIController : TakePosterPhotoGUIController {
 			countdownTimer.ResumeTimer();
 		}
 
-		outlineController.HandleTrackingFound();
+		outlineController.HandleTrackingFound(null);
 	}
 
 	public override void OnTrackingLost() {
@@ -80,7 +80,7 @@ public class ARPhotoGUIController : TakePosterPhotoGUIController {
 		// The timer is paused, not reset, so it resumes when tracking is found again.
 		countdownTimer.PauseTimer();
 		HideBothButtons();
-		outlineController.HandleTrgTrackingLost();
+		outlineController.HandleTrgTrackingLost(null);
 		CloseCharacterSelection();
 	}
 

@@ -16,5 +16,7 @@ public enum AppState
     Credits,
     Nexo,
     NexoPreScan,
-    MakeAWish
+    MakeAWish,
+    GuidedActivity,
+    Santa = MakeAWish
 }

@@ -28,11 +28,11 @@ public class CameraVideoToggleView : MonoBehaviour
         {
             if (!Service<VideoService>.I.IsRecordingEnabled())
                 gameObject.SetActive(false);
-        }
 
-        // Stays subscribed so the toggle appears or hides if recording support changes later.
-        Service<VideoService>.I.Evt_OnRecordEnabled += OnVideoSupported;
-        Service<VideoService>.I.Evt_OnRecordDisabled += OnVideoNotSupported;
+            // Stays subscribed so the toggle appears or hides if recording support changes later.
+            Service<VideoService>.I.Evt_OnRecordEnabled += OnVideoSupported;
+            Service<VideoService>.I.Evt_OnRecordDisabled += OnVideoNotSupported;
+        }
     }
 
     public void OnVideoSupported()

@@ -68,13 +68,13 @@ public class LegoConfigService : Service<LegoConfigService>
         JSON json = new JSON();
         json.serialized = config; 
         json = json.ToJSON("configuration");
-        Debug.Log(json.serialized);
 
         if(json == null)
         {
             Debug.Log("parsing an invalid config file");
             return;
         }
+        Debug.Log(json.serialized);
 
         configData = new LegoConfigData(json);
         ConfigDataChanged(configData);

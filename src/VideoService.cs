@@ -31,7 +31,13 @@ public class VideoService : Service<VideoService>
     private Texture2D tmpThumbnailSmall; // used by gpu offload
     private Texture2D tmpThumbnailBig;
 
-    protected override void InitService () {}
+    protected override void InitService ()
+    {
+        Everyplay.ReadyForRecording += SetRecordingEnabled;
+        Everyplay.RecordingStarted += RecordingStartedDelegate;
+        Everyplay.RecordingStopped += RecordingStoppedDelegate;
+        Everyplay.ThumbnailTextureReady += ThumbnailTextureReady;
+    }
 
     private void resetFlags()
     {
