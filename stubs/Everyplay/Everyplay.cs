@@ -35,6 +35,17 @@ public static class Everyplay
 		ReadyForRecording(true);
 	}
 
+	/// <summary>Host side: forgets the listeners and state of a previous scene (Engine.Reset).</summary>
+	internal static void Reset()
+	{
+		ReadyForRecording = delegate { };
+		RecordingStarted = delegate { };
+		RecordingStopped = delegate { };
+		ThumbnailTextureReady = delegate { };
+		ready = recording = false;
+		thumbnailTarget = null;
+	}
+
 	public static bool IsRecordingSupported() { return true; }
 
 	public static bool IsReadyForRecording() { return ready; }

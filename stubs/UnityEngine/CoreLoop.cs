@@ -168,7 +168,7 @@ namespace UnityEngine
 			var list = new List<Component>();
 			Walk(g, go =>
 			{
-				if (!go.isActive) return false;
+				if (go != g && !go.isActive) return false;
 				list.AddRange(go.components);
 				return true;
 			});
@@ -284,7 +284,7 @@ namespace UnityEngine
 			else roots.Add(rootCopy);
 			foreach (var pair in map.ToArray())
 			{
-				if (pair.Value is Component c && !(c is Transform)) Remap(c, map);
+				if (pair.Value is Component c && !(c is Transform)) Remap(c, typeof(Component), map);
 			}
 			place?.Invoke(rootCopy.transform);
 			if (rootCopy.activeInHierarchy) ActivationChanged(rootCopy, false);
@@ -325,31 +325,51 @@ namespace UnityEngine
 			return g;
 		}
 
-		static void Remap(Component c, Dictionary<Object, Object> map)
+		/// <summary>As Unity's serialisation: references into the clone are remapped, and [Serializable]
+		/// objects, arrays and Lists are copied, so the clone shares none of them with the original.</summary>
+		static void Remap(object target, Type stop, Dictionary<Object, Object> map)
 		{
-			for (var type = c.GetType(); type != typeof(Behaviour) && type != typeof(Component) && type != null; type = type.BaseType)
+			for (var type = target.GetType(); type != stop && type != typeof(Behaviour) && type != typeof(Component) && type != null; type = type.BaseType)
 			{
 				foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.FieldType.IsValueType || f.IsInitOnly) continue;
-					var value = f.GetValue(c);
-					if (value is Object o) { if (map.TryGetValue(o, out var m)) f.SetValue(c, m); }
-					else if (value is Array arr && typeof(Object).IsAssignableFrom(arr.GetType().GetElementType()))
-					{
-						var copy = (Array)arr.Clone();
-						for (int i = 0; i < copy.Length; i++)
-							if (copy.GetValue(i) is Object e && map.TryGetValue(e, out var m2)) copy.SetValue(m2, i);
-						f.SetValue(c, copy);
-					}
-					else if (value is IList list && value.GetType().IsGenericType && typeof(Object).IsAssignableFrom(value.GetType().GetGenericArguments()[0]))
-					{
-						var copy = (IList)Activator.CreateInstance(value.GetType());
-						foreach (var e in list) copy.Add(e is Object eo && map.TryGetValue(eo, out var m3) ? m3 : e);
-						f.SetValue(c, copy);
-					}
+					if (!f.FieldType.IsValueType && !f.IsInitOnly) f.SetValue(target, CopyValue(f.GetValue(target), map));
 				}
 			}
 		}
+
+		static object CopyValue(object value, Dictionary<Object, Object> map)
+		{
+			if (value is Object o) return map.TryGetValue(o, out var m) ? m : o;
+			if (value is Array arr && IsCopied(arr.GetType().GetElementType()))
+			{
+				var copy = (Array)arr.Clone();
+				for (int i = 0; i < copy.Length; i++) copy.SetValue(CopyValue(copy.GetValue(i), map), i);
+				return copy;
+			}
+			if (value is IList list && value.GetType().IsGenericType && IsCopied(value.GetType().GetGenericArguments()[0]))
+			{
+				var copy = (IList)Activator.CreateInstance(value.GetType());
+				foreach (var e in list) copy.Add(CopyValue(e, map));
+				return copy;
+			}
+			if (value != null && IsSerializableClass(value.GetType()))
+			{
+				var copy = MemberwiseCloneOf(value);
+				Remap(copy, typeof(object), map);
+				return copy;
+			}
+			return value;
+		}
+
+		static bool IsSerializableClass(Type t)
+		{
+			return t.IsClass && !t.IsArray && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(t)
+				&& !(t.Namespace ?? "").StartsWith("System") && !typeof(Delegate).IsAssignableFrom(t);
+		}
+		static bool IsCopied(Type t) { return typeof(Object).IsAssignableFrom(t) || IsSerializableClass(t); }
+		static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+		static object MemberwiseCloneOf(object o) { return memberwiseClone.Invoke(o, null); }
 
 		// ---- coroutines ----
 

@@ -1,6 +1,6 @@
 // Stand-in helper for the Unity engine (UnityEngine), host side: clears the static state of the engine
 // parts beyond the core (audio listener, active render target, shader globals, registered bundle
-// prefabs, last movie, screen buffer) for Engine.Reset.
+// prefabs, last movie, screen buffer, Everyplay's listeners) for Engine.Reset.
 namespace UnityEngine
 {
 	internal static class EngineParts
@@ -14,6 +14,7 @@ namespace UnityEngine
 			AssetBundle.ClearPrefabs();
 			Handheld.ClearLastMovie();
 			ScreenBuffer.Paint(ScreenBuffer.DefaultColor);
+			Everyplay.Reset();
 		}
 	}
 }
