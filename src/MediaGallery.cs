@@ -167,6 +167,8 @@ public class MediaGallery : MonoBehaviour {
 
 		if(directory.Exists) {
 			FileInfo[] info = directory.GetFiles();
+			// GetFiles order is unspecified (hash order on some file systems), so the names are sorted.
+			Array.Sort(info, (x, y) => string.CompareOrdinal(x.Name, y.Name));
 			
 			foreach(FileInfo f in info)
 			{
@@ -206,9 +208,8 @@ public class MediaGallery : MonoBehaviour {
 					mediaList.Add(tempGalleryContentScript);
 				}
 			}
-			// GetFiles order is unspecified. Reversing it shows the newest first only when the
-			// file system lists names in ascending order; the yyMMddHHmmss prefix makes name order
-			// match time order.
+			// Reversing the ascending names shows the newest first; the yyMMddHHmmss prefix makes
+			// name order match time order.
 			mediaList.Reverse();
 		}
 		
