@@ -25,13 +25,15 @@ public class NexoController : ARPhotoController
 
     public override void TakeControl()
     {
-        base.TakeControl();
         // The previous near plane is saved so ResignControl can restore it.
         oldNearClipPlane = UnityEngine.Camera.main.nearClipPlane;
         UnityEngine.Camera.main.nearClipPlane = nexoNearClipPlane;
 
         SetMatrix();
         inControl = true;
+        // Last: on the first visit it hands over to the instructions, whose change resigns this
+        // controller, and that must restore the plane saved above.
+        base.TakeControl();
     }
 
     public override void ResignControl()
