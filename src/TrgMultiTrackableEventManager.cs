@@ -70,6 +70,9 @@ public class TrgMultiTrackableEventManager : TrgTrackableEventHandler
 
     public void OnTargetFound (TrgTrackableEventHandler target)
     {
+        // Set before the dispatch, so listeners (TargetManager) see this target as tracked.
+        isTracking = true;
+
         // Dispatches found only when no target was current, so switching between targets raises no
         // new event.
         if (this._currentTarget == null && MySingleton<TrgTrackableEventDispatcher>.instance != null)
@@ -81,7 +84,6 @@ public class TrgMultiTrackableEventManager : TrgTrackableEventHandler
         MoveChildren (CurrentHolder, holders [target]);
         _currentTarget = target;
         CurrentHolder = holders [target];
-        isTracking = true;
     }
 
     public void OnTargetLost (TrgTrackableEventHandler target)
