@@ -28,6 +28,8 @@ public sealed class PlayerSettings
 	public string HostAddress;
 	/// <summary>Application.internetReachability.</summary>
 	public bool InternetReachable = true;
+	/// <summary>The device's free space in bytes (null: the data folder's real free space).</summary>
+	public long? FreeSpace;
 	/// <summary>Frames run after each command (other than wait and state).</summary>
 	public int FramesAfterCommand = 2;
 	/// <summary>Also print what the commands print (Execute returns it in any case).</summary>
@@ -117,6 +119,7 @@ public class Player : IDisposable
 			Engine.ScreenWidth = Settings.ScreenWidth;
 			Engine.ScreenHeight = Settings.ScreenHeight;
 			Engine.InternetReachable = Settings.InternetReachable;
+			NativeDownloadPlugin.FreeSpace = Settings.FreeSpace;
 			string address = Settings.HostAddress ?? "127.0.0.1:9";
 			if (Settings.StartServer)
 			{
@@ -156,7 +159,13 @@ public class Player : IDisposable
 	/// <summary>Runs the frame loop for that much game time.</summary>
 	public void Wait(float seconds)
 	{
-		RunFrames(Mathf.Max(0, Mathf.RoundToInt(seconds / FrameStep)));
+		// While a download or an install runs in the background, the frames keep pace with real time.
+		for (int i = Mathf.RoundToInt(seconds / FrameStep); i > 0; i--)
+		{
+			RunFrames(1);
+			if (NativeDownloadPlugin.Busy)
+				System.Threading.Thread.Sleep((int)(FrameStep * 1000f));
+		}
 	}
 
 	// ================================================================ commands
@@ -177,6 +186,10 @@ public class Player : IDisposable
 			bool frames = true;
 			try
 			{
+				if (AndroidPlugins.NativeAlert.Blocking && command is "press" or "back" or "drag" or "hold")
+				{
+					throw new CommandException("refused: the app is behind the native alert (" + AndroidPlugins.NativeAlert.LastAlert + ")");
+				}
 				switch (command)
 				{
 					case "press":
@@ -268,6 +281,11 @@ public class Player : IDisposable
 		{
 			throw new CommandException(className + " has no public method " + methodName +
 				(arg != null ? " taking one argument" : " callable without an argument"));
+		}
+		List<GameObject> buttons = Scene.Buttons.Where(b => b.Value.Key == component && b.Value.Value == method.Name).Select(b => b.Key).ToList();
+		if (buttons.Count > 0 && !buttons.Any(b => b != null && b.activeInHierarchy && (b.GetComponent<UIButton>() == null || b.GetComponent<UIButton>().isEnabled)))
+		{
+			throw new CommandException("refused: the button of " + className + "." + methodName + " is hidden or disabled");
 		}
 		object[] args = Arguments(method, arg);
 		Console.WriteLine("> " + component.gameObject.name + ":" + component.GetType().Name + "." + method.Name + (arg != null ? "(" + arg + ")" : "()"));

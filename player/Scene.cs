@@ -19,6 +19,15 @@ public static class Scene
 	/// <summary>The inactive root of the prefabs (gallery items, power page, pack placeholders).</summary>
 	public static GameObject Prefabs { get; private set; }
 
+	/// <summary>The buttons wired to a script's method: a press of that method is a tap on one of them.</summary>
+	public static readonly List<KeyValuePair<GameObject, KeyValuePair<Component, string>>> Buttons = new List<KeyValuePair<GameObject, KeyValuePair<Component, string>>>();
+
+	/// <summary>Wires button to target's method (a button of that method, as the scene file's click handler).</summary>
+	public static void Wire(GameObject button, Component target, string method)
+	{
+		Buttons.Add(new KeyValuePair<GameObject, KeyValuePair<Component, string>>(button, new KeyValuePair<Component, string>(target, method)));
+	}
+
 	/// <summary>The name of the gallery folder under persistentDataPath.</summary>
 	public const string GalleryFolder = "Gallery";
 
@@ -30,6 +39,7 @@ public static class Scene
 	/// </summary>
 	public static void Build()
 	{
+		Buttons.Clear();
 		Prefabs = new GameObject("Prefabs");
 		Prefabs.SetActive(false);
 		Root = new GameObject("Scene");
@@ -102,7 +112,7 @@ public static class Scene
 		guiController.nexoGuiController = nexoGui;
 		guiController.nonARPhotoGUIController = BuildNonARPhoto();
 		guiController.galleryGUIController = MakeScreen<GalleryGUIController>("GalleryGUI");
-		guiController.mediaGallery = BuildMediaGallery();
+		guiController.mediaGallery = BuildMediaGallery(guiController.galleryGUIController.holder);
 		guiController.instructionsGUIController = BuildInstructions();
 		guiController.catalogGUIController = BuildCatalog();
 		guiController.settingsGUIController = BuildSettings();
@@ -265,6 +275,8 @@ public static class Scene
 		ButtonCrossFade fade = outline.selectButton.AddComponent<ButtonCrossFade>();
 		fade.enabledLook = Make("enabledLook", outline.selectButton);
 		fade.disabledLook = Make("disabledLook", outline.selectButton);
+		// The live select button is inside the enabled look: the disabled look takes no taps.
+		Wire(fade.enabledLook, screen, screen is NexoGUIController ? "SelectPower" : "SelectCharacter");
 		if (screen is ARPhotoGUIController ar)
 		{
 			ar.selectorAnim = Make("CharacterSelector", holder, typeof(Animator)).GetComponent<Animator>();
@@ -276,7 +288,7 @@ public static class Scene
 	{
 		screen.PowerSelectAnimator = Make("PowerSelector", screen.holder, typeof(Animator)).GetComponent<Animator>();
 		screen.SelectorHolder = Make("SelectorHolder", screen.holder).transform;
-		screen.Scroller = BuildScroller("PowerScroller", screen.SelectorHolder.gameObject, 1000f);
+		screen.Scroller = BuildScroller("PowerScroller", screen.SelectorHolder.gameObject, 500f);
 		screen.TexturePool = screen.Scroller.GetComponent<Texture2DPool>();
 		DownloadAllView all = MakeInactive("DownloadAllView", screen.Scroller.gameObject, typeof(DownloadAllView)).GetComponent<DownloadAllView>();
 		all.downloadAllButton = Button("downloadAllButton", all.gameObject);
@@ -417,12 +429,13 @@ public static class Scene
 	}
 
 	/// <summary>
-	/// The media gallery (active from the start: it lists the gallery at launch), its item prefabs,
-	/// and the full screen view with its three images.
+	/// The media gallery inside the gallery screen's holder (so it shows, and its Start lists the
+	/// folder, when the gallery first opens; a gallery listed at launch would be listed again by
+	/// TransitionOn), its item prefabs, and the full screen view with its three images.
 	/// </summary>
-	static MediaGallery BuildMediaGallery()
+	static MediaGallery BuildMediaGallery(GameObject holder)
 	{
-		MediaGallery gallery = Add<MediaGallery>("MediaGallery", gui);
+		MediaGallery gallery = Add<MediaGallery>("MediaGallery", holder);
 		gallery.imageFolderPath = GalleryFolder;
 		gallery.galleryPanel = Make("GalleryPanel", gallery.gameObject);
 		gallery.galleryScrollPanel = Make("ScrollPanel", gallery.galleryPanel, typeof(UIPanel), typeof(UIScrollView)).GetComponent<UIPanel>();
@@ -502,9 +515,13 @@ public static class Scene
 		}
 
 		UIViewport viewport = Make("SelectorViewport", arGui.holder, typeof(Camera), typeof(UIViewport)).GetComponent<UIViewport>();
-		viewport.topLeft = Make("topLeft", arGui.scroller.gameObject).transform;
+		// NGUI's interface camera (orthographic over the 2048-high layout) places the viewport's corners.
+		viewport.sourceCamera = Make("UICamera", Root, typeof(Camera)).GetComponent<Camera>();
+		viewport.sourceCamera.orthographic = true;
+		viewport.sourceCamera.orthographicSize = 1024f;
+		viewport.topLeft = Make("topLeft", arGui.holder).transform;
 		viewport.topLeft.localPosition = new Vector3(-400f, 300f, 0f);
-		viewport.bottomRight = Make("bottomRight", arGui.scroller.gameObject).transform;
+		viewport.bottomRight = Make("bottomRight", arGui.holder).transform;
 		viewport.bottomRight.localPosition = new Vector3(400f, -300f, 0f);
 		Make("DragLock", arGui.holder, typeof(DisableComponentWhileRecording)).GetComponent<DisableComponentWhileRecording>()
 			.componentToDisable = arGui.scroller.GetComponent<DragRecognizer>();

@@ -99,7 +99,7 @@ public static class SceneCharacters
 			"+clip=Hammer-Slam-Full,hammer-slam-vo;PowerEffectKeys=nexocubes,GlobImpact-0,GlobImpact-1,GlobImpact-2,GlobImpact-3,GlobImpact-4"),
 		new Spec("nexo", "phoenix-blaze", typeof(PhoenixBlazeController), "nexo-power-3", Web, "power,vo",
 			"+clip=phoenixblaze,phoenixblaze-vo;PowerEffectKeys=nexobird"),
-		new Spec("nexo", "sword-tornado", typeof(SwordTornadoController), "nexo-power-4", Web, "power,vo",
+		new Spec("nexo", "sword-tornado", typeof(SwordTornadoController), "nexo-power-4", App, "power,vo",
 			"+clip=Nexo_Sword Tornado_dlb_01,sword-tornado-vo;PowerEffectKeys=tornado;+add=TornadoParticles@fx-tornado"),
 	};
 
@@ -191,6 +191,8 @@ public static class SceneCharacters
 				// Where ARAssetLoader looks for a bundled pack without a config link.
 				Directory.CreateDirectory(Application.streamingAssetsPath);
 				File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "android-" + spec.Pack + "-v0.unity3d"), spec.Pack);
+				// And where it looks when the config links the pack (".../packs/<id>.xz").
+				File.WriteAllText(Path.Combine(Application.streamingAssetsPath, spec.Pack), spec.Pack);
 			}
 		}
 		if (common != null)

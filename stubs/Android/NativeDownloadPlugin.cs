@@ -117,10 +117,28 @@ public static class NativeDownloadPlugin
 		}
 	}
 
+	/// <summary>Host side: true while a transfer or an install runs in the background (real time).</summary>
+	public static bool Busy
+	{
+		get
+		{
+			lock (sync)
+			{
+				foreach (Download download in State().Values)
+					if (download.status == Queued || download.status == Downloading || download.status == Installing)
+						return true;
+				return false;
+			}
+		}
+	}
+
+	/// <summary>Host side: the free space the device reports, in bytes (null: the data folder's real free space).</summary>
+	public static long? FreeSpace;
+
 	public static bool isSpaceAvailable(int size)
 	{
 		Directory.CreateDirectory(Engine.DataFolder);
-		return new DriveInfo(Path.GetFullPath(Engine.DataFolder)).AvailableFreeSpace >= size;
+		return (FreeSpace ?? new DriveInfo(Path.GetFullPath(Engine.DataFolder)).AvailableFreeSpace) >= size;
 	}
 
 	static string Folder

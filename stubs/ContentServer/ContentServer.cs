@@ -1,7 +1,8 @@
 // Stand-in for the app's remote content server (config file and downloadable packs): a small HTTP
 // server on 127.0.0.1 serving the files of a folder (by default stubs/ContentServer/www/) with a
-// Cache-Control max-age header. Any path ending in /go/18/2/android (the config URL of every
-// locale) is served www/config.json; other paths map to files under the folder; anything else is 404.
+// Cache-Control max-age header. A path <locale>/go/18/2/android (the config URL of a locale) is
+// served www/<locale>/config.json when there is one, else www/config.json; other paths map to files
+// under the folder; anything else is 404.
 // Point the app at it with Engine.HostMap["config.example"] = server.Address.
 using System;
 using System.Collections.Generic;
@@ -141,7 +142,10 @@ public class ContentServer
 	{
 		string path = Uri.UnescapeDataString(target.Split('?')[0]);
 		if (path.EndsWith("/go/18/2/android"))
-			path = "config.json";
+		{
+			string locale = path.TrimStart('/').Split('/')[0];
+			path = File.Exists(Path.Combine(Root, locale, "config.json")) ? locale + "/config.json" : "config.json";
+		}
 
 		string file = Path.GetFullPath(Path.Combine(Root, path.TrimStart('/')));
 		if (!file.StartsWith(Root + Path.DirectorySeparatorChar) || !File.Exists(file))

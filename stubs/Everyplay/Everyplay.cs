@@ -28,11 +28,11 @@ public static class Everyplay
 
 	public static bool LowMemoryDevice { get; private set; }
 
-	/// <summary>Host hook: the SDK has initialised and can record.</summary>
-	public static void HostStart()
+	/// <summary>Host hook: the SDK has initialised and can record (false: it reports that it cannot).</summary>
+	public static void HostStart(bool canRecord = true)
 	{
-		ready = true;
-		ReadyForRecording(true);
+		ready = canRecord;
+		ReadyForRecording(canRecord);
 	}
 
 	/// <summary>Host side: forgets the listeners and state of a previous scene (Engine.Reset).</summary>
@@ -81,9 +81,9 @@ public static class Everyplay
 			Debug.LogWarning("Everyplay: TakeThumbnail without a target texture");
 			return;
 		}
-		var pixels = new Color[thumbnailTarget.width * thumbnailTarget.height];
-		for (int i = 0; i < pixels.Length; i++) pixels[i] = Color.black;
-		thumbnailTarget.SetPixels(pixels);
+		var pixels = new Color32[thumbnailTarget.width * thumbnailTarget.height];
+		System.Array.Fill(pixels, new Color32(0, 0, 0, 255));
+		thumbnailTarget.SetPixels32(pixels);
 		thumbnailTarget.Apply();
 		ThumbnailTextureReady(thumbnailTarget, Screen.height >= Screen.width);
 	}
