@@ -8,7 +8,9 @@ public class StartTests : AppTest
 	{
 		string output = Start();
 		Assert.Equal(AppState.AppStart, State);
-		Assert.True(MySingleton<GUIController>.instance.appStartGUIController.gameObject.activeInHierarchy);
+		Assert.True(MySingleton<GUIController>.instance.appStartGUIController.holder.activeInHierarchy);
+		// Shown with no transition: the transition holder is off, so the back key works at once.
+		Assert.False(MySingleton<GUIController>.instance.transitionHolder.activeInHierarchy);
 		Assert.Contains("state=AppStart", Run("state"));
 		Assert.NotNull(Service<LegoConfigService>.I.configData);
 	}
