@@ -30,6 +30,8 @@ public sealed class PlayerSettings
 	public bool InternetReachable = true;
 	/// <summary>The device's free space in bytes (null: the data folder's real free space).</summary>
 	public long? FreeSpace;
+	/// <summary>Milliseconds the content server holds each file's body (a slow connection).</summary>
+	public int ServerDelay;
 	/// <summary>Frames run after each command (other than wait and state).</summary>
 	public int FramesAfterCommand = 2;
 	/// <summary>Also print what the commands print (Execute returns it in any case).</summary>
@@ -124,6 +126,7 @@ public class Player : IDisposable
 			if (Settings.StartServer)
 			{
 				Server = new ContentServer(0, Settings.ServerRoot);
+				Server.Delay = Settings.ServerDelay;
 				Server.Start();
 				address = Server.Address;
 			}
@@ -210,6 +213,15 @@ public class Player : IDisposable
 					case "anim":
 						Anim(rest);
 						break;
+					case "word":
+						Find<TextRecoBehaviour>().ReportWordDetected(new WordResult(new Word(rest), new OrientedBoundingBox(Vector2.zero, Vector2.one)));
+						break;
+					case "lose-word":
+						Find<TextRecoBehaviour>().ReportWordLost(new Word(rest));
+						break;
+					case "network":
+						Engine.InternetReachable = rest != "off";
+						break;
 					case "drag":
 						Drag(rest);
 						break;
@@ -229,7 +241,7 @@ public class Player : IDisposable
 						Console.WriteLine("quit");
 						return;
 					default:
-						throw new CommandException("unknown command '" + words[0] + "' (press, back, wait, track, lose, anim, drag, hold, pause, resume, state, quit)");
+						throw new CommandException("unknown command '" + words[0] + "' (press, back, wait, track, lose, anim, word, lose-word, network, drag, hold, pause, resume, state, quit)");
 				}
 			}
 			catch (CommandException e)
@@ -281,6 +293,17 @@ public class Player : IDisposable
 		{
 			throw new CommandException(className + " has no public method " + methodName +
 				(arg != null ? " taking one argument" : " callable without an argument"));
+		}
+		// A screen's buttons are tapped only while it shows, and only the popup's while one is open.
+		GUIModuleBaseController screen = component as GUIModuleBaseController;
+		if (screen != null && screen.holder != null && !screen.holder.activeInHierarchy)
+		{
+			throw new CommandException("refused: " + className + " is not showing");
+		}
+		PopupGUIController popup = MySingleton<GUIController>.instance.popupGUIControler;
+		if (popup.holder.activeInHierarchy && component.GetComponentInParent<PopupGUIController>() == null)
+		{
+			throw new CommandException("refused: the " + OpenPopup() + " popup is open");
 		}
 		List<GameObject> buttons = Scene.Buttons.Where(b => b.Value.Key == component && b.Value.Value == method.Name).Select(b => b.Key).ToList();
 		if (buttons.Count > 0 && !buttons.Any(b => b != null && b.activeInHierarchy && (b.GetComponent<UIButton>() == null || b.GetComponent<UIButton>().isEnabled)))
@@ -530,7 +553,8 @@ public class Player : IDisposable
 		{
 			return section.selectedCharacter;
 		}
-		return section.characters == null ? null : section.characters.FirstOrDefault(c => c != null && c.gameObject.activeInHierarchy);
+		// Only a character on a tracked poster animates.
+		return !section.isTracking || section.characters == null ? null : section.characters.FirstOrDefault(c => c != null && c.gameObject.activeInHierarchy);
 	}
 
 	/// <summary>The object holding the character's AnimatorController (the loaded pack's prefab once loaded).</summary>

@@ -1,6 +1,6 @@
 // The player's command line: reads the settings from the arguments and the environment, builds the
 // scene and runs the commands of standard input (or of a file) until quit or the end of input.
-//   dotnet run --project player -- [--data DIR] [--screen 1536x2048] [--no-server] [--offline] [--free-space BYTES] [--host IP:PORT] [commands.txt]
+//   dotnet run --project player -- [--data DIR] [--screen 1536x2048] [--no-server] [--offline] [--free-space BYTES] [--server-delay MS] [--host IP:PORT] [commands.txt]
 using System;
 using System.IO;
 
@@ -31,15 +31,19 @@ public static class Program
 					case "--free-space":
 						settings.FreeSpace = long.Parse(Next(args, ref i));
 						break;
+					case "--server-delay":
+						settings.ServerDelay = int.Parse(Next(args, ref i));
+						break;
 					case "--host":
 						settings.HostAddress = Next(args, ref i);
 						settings.StartServer = false;
 						break;
 					case "-h":
 					case "--help":
-						Console.WriteLine("usage: Player [--data DIR] [--screen WxH] [--no-server] [--offline] [--free-space BYTES] [--host IP:PORT] [commands.txt]");
+						Console.WriteLine("usage: Player [--data DIR] [--screen WxH] [--no-server] [--offline] [--free-space BYTES] [--server-delay MS] [--host IP:PORT] [commands.txt]");
 						Console.WriteLine("commands: press [object:]Class.Method [arg] | back | wait <s> | track <poster> | lose <poster> |");
-						Console.WriteLine("          anim <event> [arg] | drag <Class> <dx> | hold <Class> <s> | pause | resume | state | quit");
+						Console.WriteLine("          anim <event> [arg] | word <text> | lose-word <text> | network on|off |");
+						Console.WriteLine("          drag <Class> <dx> | hold <Class> <s> | pause | resume | state | quit");
 						return 0;
 					default:
 						if (args[i].StartsWith("--"))

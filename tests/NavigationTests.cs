@@ -139,7 +139,7 @@ public class NavigationTests : AppTest
 	public void PopupsCloseByButtonBackOrHome()
 	{
 		Start();
-		Run("press PopupGUIController.DisplayPopup NoInternetError");
+		Gui.popupGUIControler.DisplayPopup(PopupGUIController.PopupType.NoInternetError);
 		Assert.Equal("NoInternetError", Popup);
 		Assert.True(Gui.popupGUIControler.closeButton.activeSelf);
 		Run("press PopupGUIController.PressedClose");
@@ -156,7 +156,7 @@ public class NavigationTests : AppTest
 		Assert.Equal(AppState.AppStart, State);
 
 		Go("press AppStartGUIController.SettingsBtnPressed");
-		Run("press PopupGUIController.DisplayPopup RateApp");
+		Gui.popupGUIControler.DisplayPopup(PopupGUIController.PopupType.RateApp);
 		Assert.Equal(1, PlayerPrefs.GetInt("sawRatingPrompt", 0));
 		Go("press PopupGUIController.PressedHomeButton");
 		Assert.Equal("none", Popup);
