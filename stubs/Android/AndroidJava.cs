@@ -2,6 +2,7 @@
 // calls are dispatched by reflection to C# classes marked [AndroidJavaPlugin("java.class.Name")] that stand in
 // for the Java plugins. Unknown classes or members log a warning and give default values; nothing throws.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
@@ -20,6 +21,7 @@ namespace UnityEngine
 	public class AndroidJavaObject : IDisposable
 	{
 		static readonly Dictionary<string, Type> plugins = new Dictionary<string, Type>();
+		static readonly ConcurrentDictionary<(Type, string, bool), MethodInfo[]> methods = new ConcurrentDictionary<(Type, string, bool), MethodInfo[]>();
 
 		readonly string className;
 		Type type;
@@ -31,15 +33,14 @@ namespace UnityEngine
 			this.className = className;
 			if (PluginType == null) return;
 			args = args ?? new object[0];
-			foreach (var ctor in type.GetConstructors())
+			var ctor = Pick(type.GetConstructors(), args, out object[] converted);
+			if (ctor == null)
 			{
-				object[] converted;
-				if (!TryConvertArgs(ctor.GetParameters(), args, out converted)) continue;
-				try { instance = ctor.Invoke(converted); }
-				catch (TargetInvocationException ex) { Debug.LogWarning("AndroidJavaObject: new " + className + " failed: " + ex.InnerException.Message); }
+				Debug.LogWarning("AndroidJavaObject: " + className + " has no constructor for " + args.Length + " argument(s)");
 				return;
 			}
-			Debug.LogWarning("AndroidJavaObject: " + className + " has no constructor for " + args.Length + " argument(s)");
+			try { instance = ((ConstructorInfo)ctor).Invoke(converted); }
+			catch (TargetInvocationException ex) { Debug.LogWarning("AndroidJavaObject: new " + className + " failed: " + ex.InnerException.Message); }
 		}
 
 		/// <summary>A class (instance null) or a plugin object handed back to the caller.</summary>
@@ -91,15 +92,24 @@ namespace UnityEngine
 				return null;
 			}
 			args = args ?? new object[0];
-			var flags = BindingFlags.Public | (isStatic ? BindingFlags.Static : BindingFlags.Instance);
-			foreach (var method in type.GetMethods(flags))
+			var candidates = methods.GetOrAdd((type, methodName, isStatic), key => Array.FindAll(
+				key.Item1.GetMethods(BindingFlags.Public | (key.Item3 ? BindingFlags.Static : BindingFlags.Instance)), m => m.Name == key.Item2));
+			var method = Pick(candidates, args, out object[] converted);
+			if (method == null)
 			{
-				object[] converted;
-				if (method.Name != methodName || !TryConvertArgs(method.GetParameters(), args, out converted)) continue;
-				try { return method.Invoke(isStatic ? null : instance, converted); }
-				catch (TargetInvocationException ex) { ExceptionDispatchInfo.Capture(ex.InnerException).Throw(); }
+				Debug.LogWarning("AndroidJavaObject: " + className + " has no " + (isStatic ? "static " : "") + "method " + methodName + " for " + args.Length + " argument(s)");
+				return null;
 			}
-			Debug.LogWarning("AndroidJavaObject: " + className + " has no " + (isStatic ? "static " : "") + "method " + methodName + " for " + args.Length + " argument(s)");
+			try { return method.Invoke(isStatic ? null : instance, converted); }
+			catch (TargetInvocationException ex) { ExceptionDispatchInfo.Capture(ex.InnerException).Throw(); throw; }
+		}
+
+		/// <summary>The first candidate whose parameters the arguments convert to; null when none does.</summary>
+		static MethodBase Pick(MethodBase[] candidates, object[] args, out object[] converted)
+		{
+			foreach (var candidate in candidates)
+				if (TryConvertArgs(candidate.GetParameters(), args, out converted)) return candidate;
+			converted = null;
 			return null;
 		}
 

@@ -63,7 +63,7 @@ public static class NativeDownloadPlugin
 		lock (sync)
 		{
 			Download download;
-			if (State().TryGetValue(url, out download) && (download.status == Queued || download.status == Downloading))
+			if (State().TryGetValue(url, out download) && IsTransferring(download))
 				Remove(download);
 		}
 	}
@@ -93,7 +93,7 @@ public static class NativeDownloadPlugin
 		{
 			foreach (Download download in new List<Download>(State().Values))
 			{
-				if (download.status == Queued || download.status == Downloading)
+				if (IsTransferring(download))
 					Remove(download);
 			}
 		}
@@ -125,7 +125,7 @@ public static class NativeDownloadPlugin
 			lock (sync)
 			{
 				foreach (Download download in State().Values)
-					if (download.status == Queued || download.status == Downloading || download.status == Installing)
+					if (IsTransferring(download) || download.status == Installing)
 						return true;
 				return false;
 			}
@@ -172,7 +172,7 @@ public static class NativeDownloadPlugin
 			string[] parts = line.Split('\t');
 			Download download = new Download { url = parts[1], status = int.Parse(parts[0]) };
 			downloads[download.url] = download;
-			if (download.status == Queued || download.status == Downloading)
+			if (IsTransferring(download))
 			{
 				download.status = Queued;
 				Transfer(download);
@@ -198,6 +198,20 @@ public static class NativeDownloadPlugin
 		File.WriteAllLines(Path.Combine(Folder, "state.txt"), lines);
 	}
 
+	static bool IsTransferring(Download download)
+	{
+		return download.status == Queued || download.status == Downloading;
+	}
+
+	/// <summary>
+	/// True while download is the one kept for its URL (false once it was removed); called under the lock.
+	/// </summary>
+	static bool IsCurrent(Download download)
+	{
+		Download current;
+		return downloads != null && downloads.TryGetValue(download.url, out current) && current == download;
+	}
+
 	/// <summary>
 	/// Changes a download that is still current; false once it was removed.
 	/// </summary>
@@ -205,8 +219,7 @@ public static class NativeDownloadPlugin
 	{
 		lock (sync)
 		{
-			Download current;
-			if (downloads == null || !downloads.TryGetValue(download.url, out current) || current != download)
+			if (!IsCurrent(download))
 				return false;
 			bool changed = download.status != status;
 			download.status = status;
@@ -232,8 +245,7 @@ public static class NativeDownloadPlugin
 	{
 		lock (sync)
 		{
-			Download current;
-			if (downloads != null && downloads.TryGetValue(download.url, out current) && current == download)
+			if (IsCurrent(download))
 			{
 				Console.WriteLine("NativeDownload: " + download.url + " failed: " + e.Message);
 				Remove(download);

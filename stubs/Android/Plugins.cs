@@ -17,11 +17,9 @@ namespace AndroidPlugins
 	[AndroidJavaPlugin("android.app.Activity")]
 	public class Activity
 	{
-		public bool ImmersiveMode { get; private set; }
-
 		public Context getApplicationContext() { return new Context(); }
 
-		public void setImmersiveMode() { ImmersiveMode = true; }
+		public void setImmersiveMode() { }
 
 		public void sendBroadcast(Intent intent) { Debug.Log("BROADCAST: " + intent.Action + " " + intent.Data); }
 	}
@@ -57,13 +55,14 @@ namespace AndroidPlugins
 	[AndroidJavaPlugin("com.cymenex.alert.NativeAlert")]
 	public static class NativeAlert
 	{
-		public static string LastAlert { get; set; }
-		public static bool Blocking { get; set; }
+		public static string LastAlert { get; private set; }
+		public static bool Blocking { get { return LastAlert != null; } }
+
+		internal static void Reset() { LastAlert = null; }
 
 		public static void ShowInescapableAlert(Activity activity, string header, string message)
 		{
 			LastAlert = header + ": " + message;
-			Blocking = true;
 			Debug.Log("ALERT: " + LastAlert);
 		}
 	}
@@ -82,7 +81,7 @@ namespace AndroidPlugins
 	[AndroidJavaPlugin("com.cymenex.NativeShare")]
 	public static class NativeShare
 	{
-		public static string GalleryFolder { get { return Path.Combine(Engine.DataFolder, "DeviceGallery"); } }
+		static string GalleryFolder { get { return Path.Combine(Engine.DataFolder, "DeviceGallery"); } }
 
 		public static bool savePhoto(byte[] bytes)
 		{
@@ -110,7 +109,7 @@ namespace AndroidPlugins
 		public static void playShutterSound() { Debug.Log("SHUTTER"); }
 
 		/// <summary>The first free name, e.g. IMG_0001.jpg, IMG_0002.jpg ...</summary>
-		public static string NewGalleryPath(string prefix, string extension)
+		internal static string NewGalleryPath(string prefix, string extension)
 		{
 			Directory.CreateDirectory(GalleryFolder);
 			for (int i = 1; ; i++)

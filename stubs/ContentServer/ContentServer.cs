@@ -16,29 +16,30 @@ using System.Threading.Tasks;
 public class ContentServer
 {
 	/// <summary>The folder served.</summary>
-	public readonly string Root;
+	readonly string Root;
 	/// <summary>The max-age, in seconds, sent in every file's Cache-Control header.</summary>
-	public int MaxAge = 3600;
+	const int MaxAge = 3600;
 	/// <summary>Milliseconds the server waits between a file's headers and its body (slow transfers).</summary>
 	public int Delay;
-	/// <summary>The listening port; the free port chosen once started when 0 was given.</summary>
-	public int Port { get; private set; }
 	/// <summary>"127.0.0.1:port", the value for Engine.HostMap.</summary>
-	public string Address { get { return "127.0.0.1:" + Port; } }
+	public string Address { get { return "127.0.0.1:" + port; } }
+
+	/// <summary>The listening port; the free port chosen once started when 0 was given.</summary>
+	int port;
 
 	TcpListener listener;
 	readonly List<TcpClient> clients = new List<TcpClient>();
 
 	public ContentServer(int port = 0, string root = null)
 	{
-		Port = port;
+		this.port = port;
 		Root = Path.TrimEndingDirectorySeparator(Path.GetFullPath(root ?? DefaultRoot()));
 	}
 
 	/// <summary>
 	/// stubs/ContentServer/www/, found from the program's folder upwards.
 	/// </summary>
-	public static string DefaultRoot()
+	static string DefaultRoot()
 	{
 		for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
 		{
@@ -53,13 +54,13 @@ public class ContentServer
 	}
 
 	/// <summary>
-	/// Listens on 127.0.0.1:Port (the same port again after a Stop).
+	/// Listens on 127.0.0.1:port (the same port again after a Stop).
 	/// </summary>
 	public void Start()
 	{
-		listener = new TcpListener(IPAddress.Loopback, Port);
+		listener = new TcpListener(IPAddress.Loopback, port);
 		listener.Start();
-		Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		port = ((IPEndPoint)listener.LocalEndpoint).Port;
 		TcpListener current = listener;
 		Task.Run(() => AcceptLoop(current));
 	}

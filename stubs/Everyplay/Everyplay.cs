@@ -26,8 +26,6 @@ public static class Everyplay
 	static bool recording;
 	static Texture2D thumbnailTarget;
 
-	public static bool LowMemoryDevice { get; private set; }
-
 	/// <summary>Host hook: the SDK has initialised and can record (false: it reports that it cannot).</summary>
 	public static void HostStart(bool canRecord = true)
 	{
@@ -52,7 +50,7 @@ public static class Everyplay
 
 	public static bool IsRecording() { return recording; }
 
-	public static void SetLowMemoryDevice(bool state) { LowMemoryDevice = state; }
+	public static void SetLowMemoryDevice(bool state) { }
 
 	public static void StartRecording()
 	{

@@ -16,24 +16,19 @@ public static class FingerGestures
 	}
 
 	/// <summary>
-	/// Host entry: one finger drags across target by move (screen pixels) through its enabled
+	/// Host entry: one finger drags across target by dx (screen pixels) through its enabled
 	/// DragRecognizer. Over the next frames it sends Started (no move yet), then `steps` Updated
-	/// (an equal share of move each, TotalMove growing to move), then Ended (the finger rests before
+	/// (an equal share of dx each, TotalMove growing to dx), then Ended (the finger rests before
 	/// it lifts, so DeltaMove is zero): steps + 2 frames in all. False when target has no enabled
 	/// recogniser.
 	/// </summary>
-	public static bool SimulateDrag(GameObject target, Vector2 move, int steps)
+	public static bool SimulateDrag(GameObject target, float dx, int steps)
 	{
 		DragRecognizer recognizer = target.GetComponent<DragRecognizer>();
 		if (recognizer == null || !recognizer.isActiveAndEnabled)
 			return false;
-		recognizer.BeginDrag(move, Mathf.Max(1, steps));
+		recognizer.BeginDrag(new Vector2(dx, 0f), Mathf.Max(1, steps));
 		return true;
-	}
-
-	public static bool SimulateDrag(GameObject target, float dx, int steps)
-	{
-		return SimulateDrag(target, new Vector2(dx, 0f), steps);
 	}
 }
 

@@ -1,5 +1,5 @@
 // Stand-in for the maker's SDK (LEGOSDKFacade, LEGOSDKLegalLanguages): presents the legal pages.
-// Instead of opening a page it prints "Presenting <page> in <language>" and remembers the last one.
+// Instead of opening a page it prints "Presenting <page> in <language>".
 using UnityEngine;
 
 // One member per "LEGO_" + language + COUNTRY of the app's "lego-locale" values
@@ -42,10 +42,6 @@ public class LEGOSDKFacade
 		}
 	}
 
-	// The page and language of the last Present call (page is null before the first one).
-	public string LastPresentedPage { get; private set; }
-	public LEGOSDKLegalLanguages LastPresentedLanguage { get; private set; }
-
 	public void PresentCookiePolicy(LEGOSDKLegalLanguages language)
 	{
 		this.Present("cookie policy", language);
@@ -63,8 +59,6 @@ public class LEGOSDKFacade
 
 	private void Present(string page, LEGOSDKLegalLanguages language)
 	{
-		this.LastPresentedPage = page;
-		this.LastPresentedLanguage = language;
 		Debug.Log("Presenting " + page + " in " + language);
 	}
 }

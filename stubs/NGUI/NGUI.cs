@@ -125,7 +125,7 @@ public static class NGUITools
 /// <summary>Runs from 0 to 1 over duration (after Begin), then disables itself.</summary>
 public abstract class UITweener : MonoBehaviour
 {
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
+	public enum Method { Linear, BounceIn }
 
 	public Method method = Method.Linear;
 	public float duration = 1f;
@@ -136,26 +136,13 @@ public abstract class UITweener : MonoBehaviour
 	void Update()
 	{
 		this.factor = this.duration > 0f ? Mathf.Clamp01(this.factor + Time.deltaTime / this.duration) : 1f;
-		this.OnUpdate(Sample(this.method, this.factor));
+		this.OnUpdate(this.method == Method.BounceIn ? 1f - BounceOut(1f - this.factor) : this.factor);
 		if (this.factor >= 1f)
 			this.enabled = false;
 	}
 
-	static float Sample(Method m, float t)
-	{
-		switch (m)
-		{
-			case Method.EaseIn: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
-			case Method.EaseOut: return Mathf.Sin(t * Mathf.PI / 2f);
-			case Method.EaseInOut: return (1f - Mathf.Cos(t * Mathf.PI)) / 2f;
-			case Method.BounceIn: return 1f - BounceOut(1f - t);
-			case Method.BounceOut: return BounceOut(t);
-			default: return t;
-		}
-	}
-
 	/// <summary>A ball dropped on the floor: a fall then three shrinking hops, ending at 1.</summary>
-	static float BounceOut(float t)
+	internal static float BounceOut(float t)
 	{
 		const float k = 7.5625f, d = 2.75f;
 		if (t < 1f / d) return k * t * t;
@@ -173,11 +160,6 @@ public abstract class UITweener : MonoBehaviour
 		tween.duration = duration;
 		tween.factor = 0f;
 		tween.enabled = true;
-		if (duration <= 0f)
-		{
-			tween.OnUpdate(1f);
-			tween.enabled = false;
-		}
 		return tween;
 	}
 }
@@ -195,22 +177,17 @@ public class TweenScale : UITweener
 	/// <summary>Scales go from its current scale to scale.</summary>
 	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
 	{
-		TweenScale tween = go.GetComponent<TweenScale>();
-		if (tween == null)
-			tween = go.AddComponent<TweenScale>();
+		TweenScale tween = UITweener.Begin<TweenScale>(go, duration);
 		tween.from = go.transform.localScale;
 		tween.to = scale;
-		return UITweener.Begin<TweenScale>(go, duration);
+		return tween;
 	}
 }
 
+/// <summary>src only declares a field of this type.</summary>
 public class TweenPosition : UITweener
 {
-	public Vector3 from;
-	public Vector3 to;
-
 	protected override void OnUpdate(float value)
 	{
-		this.transform.localPosition = this.from + (this.to - this.from) * value;
 	}
 }

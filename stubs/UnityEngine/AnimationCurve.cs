@@ -1,10 +1,10 @@
-// Stand-in for the Unity engine's AnimationCurve and Keyframe (UnityEngine): keys sorted by time,
+// Stand-in for the Unity engine's AnimationCurve (UnityEngine): two keys (Linear, EaseInOut) sorted by time,
 // evaluated as a cubic Hermite through the keys' tangents, held flat outside the first and last key.
 using System;
 
 namespace UnityEngine
 {
-	public struct Keyframe
+	internal struct Keyframe
 	{
 		public float time;
 		public float value;
@@ -24,25 +24,16 @@ namespace UnityEngine
 
 	public class AnimationCurve
 	{
-		Keyframe[] sorted = new Keyframe[0];
+		readonly Keyframe[] sorted;
 
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-		public Keyframe[] keys
+		AnimationCurve(params Keyframe[] keys)
 		{
-			get { return (Keyframe[])sorted.Clone(); }
-			set
-			{
-				sorted = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
-				Array.Sort(sorted, (a, b) => a.time.CompareTo(b.time));
-			}
+			sorted = keys;
+			Array.Sort(sorted, (a, b) => a.time.CompareTo(b.time));
 		}
-
-		public int length { get { return sorted.Length; } }
 
 		public float Evaluate(float time)
 		{
-			if (sorted.Length == 0) return 0f;
 			if (time <= sorted[0].time) return sorted[0].value;
 			var last = sorted[sorted.Length - 1];
 			if (time >= last.time) return last.value;

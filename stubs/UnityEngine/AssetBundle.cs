@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 
-		string assetName;
 		bool unloaded;
 
 		/// <summary>Host side: the prefab that a pack file naming `name` holds.</summary>
@@ -20,14 +19,13 @@ namespace UnityEngine
 
 		internal static AssetBundle FromBytes(byte[] data)
 		{
-			string assetName = Encoding.UTF8.GetString(data).Trim();
-			return new AssetBundle { assetName = assetName, name = assetName };
+			return new AssetBundle { name = Encoding.UTF8.GetString(data).Trim() };
 		}
 
 		/// <summary>The registered prefab for the file's name; null when unknown or after Unload.</summary>
 		public Object mainAsset
 		{
-			get { return !unloaded && prefabs.TryGetValue(assetName, out GameObject prefab) ? prefab : null; }
+			get { return !unloaded && prefabs.TryGetValue(name, out GameObject prefab) ? prefab : null; }
 		}
 
 		/// <summary>The registered prefab stays with the host (a later load of the pack gives it again).</summary>

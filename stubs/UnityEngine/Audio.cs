@@ -1,11 +1,11 @@
 // Stand-in for the Unity engine's audio (UnityEngine): AudioSource as a small play-state machine (no
-// sound; its time advances each frame and a clip that is not looping ends after its length), AudioClip
-// (a name and a length) and AudioListener (global volume and pause).
+// sound; its time advances each frame and a clip ends after its length), AudioClip (a name and a
+// length) and AudioListener (global volume).
 namespace UnityEngine
 {
 	public class AudioClip : Object
 	{
-		public float length { get; private set; }
+		internal float length { get; private set; }
 
 		/// <summary>Host side: a silent clip of the given length in seconds.</summary>
 		public static AudioClip Create(string name, float length)
@@ -17,7 +17,6 @@ namespace UnityEngine
 	public static class AudioListener
 	{
 		public static float volume = 1f;
-		public static bool pause;
 	}
 
 	public class AudioSource : Behaviour
@@ -28,9 +27,6 @@ namespace UnityEngine
 
 		public AudioClip clip;
 		public float volume = 1f;
-		public float pitch = 1f;
-		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 		public float time;
 
@@ -63,9 +59,7 @@ namespace UnityEngine
 			time = 0f;
 		}
 
-		public void PlayOneShot(AudioClip shot) { PlayOneShot(shot, 1f); }
-
-		public void PlayOneShot(AudioClip shot, float volumeScale)
+		public void PlayOneShot(AudioClip shot)
 		{
 			if (shot == null) return;
 			oneShotLeft = Mathf.Max(oneShotLeft, shot.length);
@@ -73,15 +67,14 @@ namespace UnityEngine
 
 		void Update()
 		{
-			if (AudioListener.pause || paused) return;
-			float step = Time.deltaTime * pitch;
-			if (oneShotLeft > 0f) oneShotLeft -= step;
+			if (paused) return;
+			if (oneShotLeft > 0f) oneShotLeft -= Time.deltaTime;
 			if (!playing) return;
 			if (clip == null) { playing = false; time = 0f; return; }
-			time += step;
+			time += Time.deltaTime;
 			if (time < clip.length) return;
-			if (loop && clip.length > 0f) time %= clip.length;
-			else { playing = false; time = 0f; }
+			playing = false;
+			time = 0f;
 		}
 	}
 }

@@ -1,21 +1,18 @@
-// Stand-in for the Unity engine's Camera (UnityEngine): clip planes, field of view, projection matrix,
-// viewport rect, target texture, WorldToScreenPoint, and a "render" each frame that draws nothing but
-// sends OnPreCull / OnPostRender to the camera's object, as the engine does.
+// Stand-in for the Unity engine's Camera (UnityEngine): clip planes, projection matrix (set, or made from
+// a 60 degree field of view or the orthographic size), viewport rect, target texture, WorldToScreenPoint,
+// and a "render" each frame that draws nothing but sends OnPreCull / OnPostRender to the camera's
+// object, as the engine does.
 namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		Matrix4x4 customProjection;
-		bool hasCustomProjection;
-		float customAspect = -1f;
+		const float FieldOfView = 60f;
+		Matrix4x4? customProjection;
 
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
-		public float fieldOfView = 60f;
 		public bool orthographic;
 		public float orthographicSize = 5f;
-		public float depth;
-		public int cullingMask = -1;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public RenderTexture targetTexture;
 
@@ -35,23 +32,16 @@ namespace UnityEngine
 			}
 		}
 
-		public int pixelWidth { get { return Mathf.RoundToInt(rect.width * (targetTexture != null ? targetTexture.width : Screen.width)); } }
-		public int pixelHeight { get { return Mathf.RoundToInt(rect.height * (targetTexture != null ? targetTexture.height : Screen.height)); } }
-
-		public float aspect
-		{
-			get { return customAspect > 0f ? customAspect : pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; }
-			set { customAspect = value; }
-		}
+		int pixelWidth { get { return Mathf.RoundToInt(rect.width * (targetTexture != null ? targetTexture.width : Screen.width)); } }
+		int pixelHeight { get { return Mathf.RoundToInt(rect.height * (targetTexture != null ? targetTexture.height : Screen.height)); } }
+		float aspect { get { return pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; } }
 
 		/// <summary>The matrix set last, else one made from the clip planes and field of view (or size).</summary>
 		public Matrix4x4 projectionMatrix
 		{
-			get { return hasCustomProjection ? customProjection : DefaultProjection(); }
-			set { customProjection = value; hasCustomProjection = true; }
+			get { return customProjection ?? DefaultProjection(); }
+			set { customProjection = value; }
 		}
-
-		public void ResetProjectionMatrix() { hasCustomProjection = false; }
 
 		Matrix4x4 DefaultProjection()
 		{
@@ -66,7 +56,7 @@ namespace UnityEngine
 			}
 			else
 			{
-				float cot = 1f / (float)System.Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
+				float cot = 1f / (float)System.Math.Tan(FieldOfView * Mathf.Deg2Rad / 2f);
 				m[0, 0] = cot / aspect;
 				m[1, 1] = cot;
 				m[2, 2] = -(f + n) / (f - n);
@@ -93,17 +83,12 @@ namespace UnityEngine
 			return new Vector3(sx, sy, local.z);
 		}
 
-		/// <summary>Renders now: the object's scripts get OnPreCull, then OnPostRender.</summary>
-		public void Render()
+		// An enabled camera renders once per frame, after the scripts' updates: the object's scripts get
+		// OnPreCull, then OnPostRender.
+		void LateUpdate()
 		{
 			gameObject.SendMessage("OnPreCull", null, SendMessageOptions.DontRequireReceiver);
 			gameObject.SendMessage("OnPostRender", null, SendMessageOptions.DontRequireReceiver);
-		}
-
-		// An enabled camera renders once per frame, after the scripts' updates.
-		void LateUpdate()
-		{
-			Render();
 		}
 	}
 }

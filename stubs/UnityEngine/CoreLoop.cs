@@ -19,7 +19,7 @@ namespace UnityEngine
 		static readonly List<Component> pendingStart = new List<Component>();
 		static readonly HashSet<Component> started = new HashSet<Component>();
 		static readonly List<KeyValuePair<Object, float>> pendingDestroy = new List<KeyValuePair<Object, float>>();
-		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 		static string dataFolder;
 
 		public static readonly Dictionary<string, string> HostMap = new Dictionary<string, string>();
@@ -33,7 +33,7 @@ namespace UnityEngine
 		public static string DataFolder
 		{
 			get { return dataFolder ?? (dataFolder = Path.Combine(Path.GetTempPath(), "unity-player-data")); }
-			set { dataFolder = value; PlayerPrefs.Load(); }
+			set { dataFolder = value; PlayerPrefs.Unload(); }
 		}
 
 		/// <summary>The key is up during the next frame only, as Input.GetKeyUp reports it.</summary>
@@ -48,9 +48,8 @@ namespace UnityEngine
 			roots.Clear(); coroutines.Clear(); pendingStart.Clear(); started.Clear(); pendingDestroy.Clear();
 			Time.time = Time.deltaTime = 0f; Time.frameCount = 0;
 			keyUp = keyUpNext = null; QuitRequested = false;
-			Vuforia.VuforiaManager.ResetAll();
 			EngineParts.Reset();
-			PlayerPrefs.Load();
+			PlayerPrefs.Unload();
 		}
 
 		/// <summary>One frame: Start, Update, coroutines, LateUpdate, end of frame, destroys.</summary>
@@ -121,7 +120,7 @@ namespace UnityEngine
 
 		internal static MethodInfo FindMethod(Type type, string name, int args)
 		{
-			string key = type.FullName + ":" + name + ":" + args;
+			var key = (type, name, args);
 			if (methods.TryGetValue(key, out var found)) return found;
 			for (var t = type; t != null && t != typeof(Component); t = t.BaseType)
 			{
@@ -140,11 +139,13 @@ namespace UnityEngine
 		/// <summary>Calls the named method if the component has one; exceptions are logged as Unity does.</summary>
 		internal static bool Message(Component c, string name, object arg, bool withArg)
 		{
-			var m = withArg ? FindMethod(c.GetType(), name, 1) ?? FindMethod(c.GetType(), name, 0) : FindMethod(c.GetType(), name, 0);
+			var m = withArg ? FindMethod(c.GetType(), name, 1) : null;
+			var args = m != null ? new[] { arg } : null;
+			m = m ?? FindMethod(c.GetType(), name, 0);
 			if (m == null) return false;
 			try
 			{
-				var result = m.Invoke(c, m.GetParameters().Length == 1 ? new[] { arg } : null);
+				var result = m.Invoke(c, args);
 				if (result is IEnumerator e && c is MonoBehaviour mb && (name == "Start" || withArg)) StartCoroutine(mb, e, null);
 			}
 			catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
@@ -326,7 +327,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>As Unity's serialisation: references into the clone are remapped, and [Serializable]
-		/// objects, arrays and Lists are copied, so the clone shares none of them with the original.</summary>
+		/// objects, arrays, Lists and Dictionaries are copied, so the clone shares none of them with the original.</summary>
 		static void Remap(object target, Type stop, Dictionary<Object, Object> map)
 		{
 			for (var type = target.GetType(); type != stop && type != typeof(Behaviour) && type != typeof(Component) && type != null; type = type.BaseType)
@@ -347,12 +348,14 @@ namespace UnityEngine
 				for (int i = 0; i < copy.Length; i++) copy.SetValue(CopyValue(copy.GetValue(i), map), i);
 				return copy;
 			}
-			if (value is IList list && value.GetType().IsGenericType && IsCopied(value.GetType().GetGenericArguments()[0]))
+			var generic = value != null && value.GetType().IsGenericType ? value.GetType().GetGenericArguments() : null;
+			if (value is IList list && generic != null && (IsCopied(generic[0]) || IsPlain(generic[0])))
 			{
 				var copy = (IList)Activator.CreateInstance(value.GetType());
 				foreach (var e in list) copy.Add(CopyValue(e, map));
 				return copy;
 			}
+			if (value is IDictionary && generic != null && generic.All(IsPlain)) return Activator.CreateInstance(value.GetType(), value);
 			if (value != null && IsSerializableClass(value.GetType()))
 			{
 				var copy = MemberwiseCloneOf(value);
@@ -368,6 +371,8 @@ namespace UnityEngine
 				&& !(t.Namespace ?? "").StartsWith("System") && !typeof(Delegate).IsAssignableFrom(t);
 		}
 		static bool IsCopied(Type t) { return typeof(Object).IsAssignableFrom(t) || IsSerializableClass(t); }
+		/// <summary>Entries a copied List or Dictionary shares with the original: values, strings, boxed values.</summary>
+		static bool IsPlain(Type t) { return t.IsValueType || t == typeof(string) || t == typeof(object); }
 		static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 		static object MemberwiseCloneOf(object o) { return memberwiseClone.Invoke(o, null); }
 
@@ -485,10 +490,11 @@ namespace UnityEngine
 
 	public static class Application
 	{
+		static readonly HashSet<string> made = new HashSet<string>();
 		static string Folder(string name)
 		{
 			string path = Path.Combine(Engine.DataFolder, name);
-			Directory.CreateDirectory(path);
+			if (made.Add(path)) Directory.CreateDirectory(path);
 			return path;
 		}
 		public static string persistentDataPath { get { return Folder("persistent"); } }
@@ -501,18 +507,24 @@ namespace UnityEngine
 		public static void Quit() { Engine.QuitRequested = true; Debug.Log("Application.Quit"); }
 	}
 
-	/// <summary>Kept in a JSON file under the data folder, written on every change.</summary>
+	/// <summary>Kept in a JSON file under the data folder (read on first use), written on every change.</summary>
 	public static class PlayerPrefs
 	{
-		static Dictionary<string, JsonElement> values = new Dictionary<string, JsonElement>();
+		static Dictionary<string, JsonElement> loaded;
 		static string FilePath { get { return Path.Combine(Engine.DataFolder, "PlayerPrefs.json"); } }
 
-		internal static void Load()
+		static Dictionary<string, JsonElement> values
 		{
-			values = File.Exists(FilePath)
-				? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath))
-				: new Dictionary<string, JsonElement>();
+			get
+			{
+				return loaded ?? (loaded = File.Exists(FilePath)
+					? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath))
+					: new Dictionary<string, JsonElement>());
+			}
 		}
+
+		/// <summary>Forgets the values read, so the next use reads the (new) data folder's file.</summary>
+		internal static void Unload() { loaded = null; }
 		static void Set(string key, object value)
 		{
 			values[key] = JsonSerializer.SerializeToElement(value);
@@ -535,7 +547,6 @@ namespace UnityEngine
 			return values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetInt32() : defaultValue;
 		}
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void DeleteKey(string key) { values.Remove(key); Save(); }
 	}
 

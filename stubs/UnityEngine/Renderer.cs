@@ -1,26 +1,19 @@
 // Stand-in for the Unity engine's Renderer family and colliders (UnityEngine): Renderer (enabled, shared
-// materials, per-renderer material instances), MeshRenderer, SkinnedMeshRenderer, ParticleSystemRenderer,
-// Collider and BoxCollider. Nothing is drawn and nothing collides.
+// material, per-renderer material instances), MeshRenderer, ParticleSystemRenderer, Collider and
+// BoxCollider. Nothing is drawn and nothing collides.
 namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		bool isEnabled = true;
 		// Never changed in place: Instantiate clones copy the array, but a copy-on-write array is safe either way.
 		Material[] shared = new Material[0];
 
-		public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
+		public bool enabled { get; set; } = true;
 
 		public Material sharedMaterial
 		{
 			get { return shared.Length > 0 ? shared[0] : null; }
 			set { shared = new[] { value }; }
-		}
-
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])shared.Clone(); }
-			set { shared = value == null ? new Material[0] : (Material[])value.Clone(); }
 		}
 
 		/// <summary>The first material, made this renderer's own copy on first access.</summary>
@@ -48,20 +41,16 @@ namespace UnityEngine
 				if (changed) shared = result;
 				return (Material[])result.Clone();
 			}
-			set { sharedMaterials = value; }
 		}
 	}
 
 	public class MeshRenderer : Renderer { }
 
-	public class SkinnedMeshRenderer : Renderer { }
-
 	public class ParticleSystemRenderer : Renderer { }
 
 	public class Collider : Component
 	{
-		bool isEnabled = true;
-		public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
+		public bool enabled { get; set; } = true;
 	}
 
 	public class BoxCollider : Collider { }

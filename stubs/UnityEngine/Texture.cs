@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's textures (UnityEngine): Texture, Texture2D with a real Color32 pixel
 // buffer (rows bottom-up, as Unity stores them; PNG/JPG through StbImageWriteSharp, decoding through
-// StbImageSharp), RenderTexture, and the screen buffer that ReadPixels copies from.
+// StbImageSharp), RenderTexture, and the screen's plain colour that ReadPixels copies.
 using System;
 using System.IO;
 using ReadComponents = StbImageSharp.ColorComponents;
@@ -8,48 +8,20 @@ using WriteComponents = StbImageWriteSharp.ColorComponents;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, BGRA32 = 14 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
-	public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Default = 7 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, BGRA32 = 14 }
+	public enum FilterMode { Point, Bilinear }
+	public enum RenderTextureFormat { ARGB32 }
 
-	/// <summary>
-	/// What the device shows: Screen.width x Screen.height pixels, bottom row first, filled with one
-	/// plain colour. Cameras draw nothing into it; the host may paint it.
-	/// </summary>
+	/// <summary>What the device shows: one plain colour, as cameras draw nothing.</summary>
 	public static class ScreenBuffer
 	{
-		static Color32[] pixels = new Color32[0];
-		static int bufferWidth, bufferHeight;
 		public static readonly Color32 DefaultColor = new Color32(40, 90, 140, 255);
-		public static Color32 FillColor = DefaultColor;
-
-		/// <summary>The buffer, remade with FillColor when the screen size changed.</summary>
-		public static Color32[] Pixels
-		{
-			get
-			{
-				if (bufferWidth != Screen.width || bufferHeight != Screen.height) Paint(FillColor);
-				return pixels;
-			}
-		}
-
-		public static void Paint(Color32 color)
-		{
-			FillColor = color;
-			bufferWidth = Screen.width;
-			bufferHeight = Screen.height;
-			pixels = new Color32[bufferWidth * bufferHeight];
-			for (int i = 0; i < pixels.Length; i++) pixels[i] = color;
-		}
 	}
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
 	}
 
 	public class Texture2D : Texture
@@ -57,7 +29,7 @@ namespace UnityEngine
 		Color32[] pixels;
 		int w, h;
 
-		public TextureFormat format { get; private set; }
+		TextureFormat format;
 
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 
@@ -85,11 +57,6 @@ namespace UnityEngine
 		}
 
 		public Color GetPixel(int x, int y) { return w == 0 || h == 0 ? Color.clear : (Color)pixels[Index(x, y)]; }
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = color;
-		}
 
 		public Color[] GetPixels()
 		{
@@ -124,7 +91,6 @@ namespace UnityEngine
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
 		{
 			var active = RenderTexture.active;
-			Color32[] src = active != null ? active.Pixels : ScreenBuffer.Pixels;
 			int srcWidth = active != null ? active.width : Screen.width;
 			int srcHeight = active != null ? active.height : Screen.height;
 			int sx = (int)source.x, sy = (int)source.y;
@@ -135,13 +101,12 @@ namespace UnityEngine
 					int fromX = sx + col, fromY = sy + row, toX = destX + col, toY = destY + row;
 					if (fromX < 0 || fromY < 0 || fromX >= srcWidth || fromY >= srcHeight) continue;
 					if (toX < 0 || toY < 0 || toX >= w || toY >= h) continue;
-					pixels[toY * w + toX] = src[fromY * srcWidth + fromX];
+					pixels[toY * w + toX] = ScreenBuffer.DefaultColor;
 				}
 			}
 		}
 
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 
 		/// <summary>New size with blank contents, as Unity's Resize does.</summary>
 		public bool Resize(int width, int height)
@@ -152,14 +117,12 @@ namespace UnityEngine
 
 		public byte[] EncodeToPNG()
 		{
-			bool alpha = format != TextureFormat.RGB24 && format != TextureFormat.RGB565;
+			bool alpha = format != TextureFormat.RGB24;
 			var stream = new MemoryStream();
 			new StbImageWriteSharp.ImageWriter().WritePng(TopDownBytes(alpha), w, h,
 				alpha ? WriteComponents.RedGreenBlueAlpha : WriteComponents.RedGreenBlue, stream);
 			return stream.ToArray();
 		}
-
-		public byte[] EncodeToJPG() { return EncodeToJPG(75); }
 
 		public byte[] EncodeToJPG(int quality)
 		{
@@ -206,39 +169,15 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>A render target: holds blank pixels of its size; ReadPixels reads it while active.</summary>
+	/// <summary>A render target of a size; ReadPixels reads it (the screen's plain colour) while active.</summary>
 	public class RenderTexture : Texture
 	{
-		Color32[] pixels;
-
 		public static RenderTexture active { get; set; }
-
-		public int depth;
-		public RenderTextureFormat format;
-
-		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
 
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
 		{
 			this.width = width;
 			this.height = height;
-			this.depth = depth;
-			this.format = format;
-		}
-
-		/// <summary>What a camera rendering into it leaves: the screen's picture, or the plain fill colour at another size.</summary>
-		internal Color32[] Pixels
-		{
-			get
-			{
-				if (width == Screen.width && height == Screen.height) return ScreenBuffer.Pixels;
-				if (pixels == null || pixels.Length != width * height)
-				{
-					pixels = new Color32[width * height];
-					for (int i = 0; i < pixels.Length; i++) pixels[i] = ScreenBuffer.FillColor;
-				}
-				return pixels;
-			}
 		}
 	}
 }

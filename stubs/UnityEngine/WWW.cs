@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -21,15 +22,23 @@ namespace UnityEngine
 		Texture2D decoded;
 		AssetBundle bundle;
 
+		/// <summary>Host side: the http(s) fetches not yet done.</summary>
+		public static int Pending;
+
 		public string url { get; private set; }
 
 		public WWW(string url)
 		{
 			this.url = url;
 			if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+			{
+				Interlocked.Increment(ref Pending);
 				Task.Run(() => Fetch(url));
+			}
 			else
+			{
 				ReadFile(FilePath(url));
+			}
 		}
 
 		public override bool keepWaiting { get { return !done; } }
@@ -113,6 +122,7 @@ namespace UnityEngine
 				failure = ex.Message;
 			}
 			done = true;
+			Interlocked.Decrement(ref Pending);
 		}
 	}
 }

@@ -42,11 +42,8 @@ namespace Vuforia
 	{
 		public enum FocusMode
 		{
-			FOCUS_MODE_NORMAL,
 			FOCUS_MODE_TRIGGERAUTO,
 			FOCUS_MODE_CONTINUOUSAUTO,
-			FOCUS_MODE_INFINITY,
-			FOCUS_MODE_MACRO,
 		}
 
 		internal static CameraDevice instance;
@@ -58,8 +55,6 @@ namespace Vuforia
 
 		/// <summary>True between Start and Stop / Deinit.</summary>
 		public bool IsActive { get; private set; }
-
-		public FocusMode CurrentFocusMode { get; private set; }
 
 		public bool Start()
 		{
@@ -82,7 +77,6 @@ namespace Vuforia
 		/// <summary>Every mode is supported.</summary>
 		public bool SetFocusMode(FocusMode mode)
 		{
-			this.CurrentFocusMode = mode;
 			return true;
 		}
 	}

@@ -64,18 +64,16 @@ namespace Vuforia
 		/// <summary>Host entry: the camera read a word.</summary>
 		public void ReportWordDetected(WordResult wordResult)
 		{
-			if (this.handlers == null)
-			{
-				return;
-			}
-			foreach (ITextRecoEventHandler handler in this.handlers.ToArray())
-			{
-				handler.OnWordDetected(wordResult);
-			}
+			this.Each(handler => handler.OnWordDetected(wordResult));
 		}
 
 		/// <summary>Host entry: a word read before left the view.</summary>
 		public void ReportWordLost(Word word)
+		{
+			this.Each(handler => handler.OnWordLost(word));
+		}
+
+		void Each(System.Action<ITextRecoEventHandler> call)
 		{
 			if (this.handlers == null)
 			{
@@ -83,7 +81,7 @@ namespace Vuforia
 			}
 			foreach (ITextRecoEventHandler handler in this.handlers.ToArray())
 			{
-				handler.OnWordLost(word);
+				call(handler);
 			}
 		}
 	}

@@ -80,7 +80,7 @@ namespace Vuforia
 	/// <summary>A named set of posters; the host creates it and adds its trackables.</summary>
 	public class DataSet
 	{
-		readonly List<TrackableBehaviour> trackables = new List<TrackableBehaviour>();
+		internal readonly List<TrackableBehaviour> trackables = new List<TrackableBehaviour>();
 
 		public string Path { get; private set; }
 
@@ -96,15 +96,6 @@ namespace Vuforia
 			this.trackables.Add(trackable);
 		}
 
-		public IEnumerable<TrackableBehaviour> GetTrackableBehaviours()
-		{
-			return this.trackables;
-		}
-
-		public bool Contains(TrackableBehaviour trackable)
-		{
-			return this.trackables.Contains(trackable);
-		}
 	}
 
 	public class ObjectTracker
@@ -112,7 +103,7 @@ namespace Vuforia
 		readonly List<DataSet> dataSets = new List<DataSet>();
 		readonly List<DataSet> activeDataSets = new List<DataSet>();
 
-		public bool IsActive { get; private set; }
+		bool isActive;
 
 		public DataSet CreateDataSet()
 		{
@@ -124,11 +115,6 @@ namespace Vuforia
 		public IEnumerable<DataSet> GetDataSets()
 		{
 			return this.dataSets;
-		}
-
-		public IEnumerable<DataSet> GetActiveDataSets()
-		{
-			return this.activeDataSets;
 		}
 
 		public bool ActivateDataSet(DataSet dataSet)
@@ -149,13 +135,13 @@ namespace Vuforia
 
 		public bool Start()
 		{
-			this.IsActive = true;
+			this.isActive = true;
 			return true;
 		}
 
 		public void Stop()
 		{
-			this.IsActive = false;
+			this.isActive = false;
 			foreach (DataSet dataSet in this.activeDataSets.ToArray())
 			{
 				RefreshAll(dataSet);
@@ -164,12 +150,12 @@ namespace Vuforia
 
 		internal bool IsTracking(TrackableBehaviour trackable)
 		{
-			return this.IsActive && this.activeDataSets.Exists(d => d.Contains(trackable));
+			return this.isActive && this.activeDataSets.Exists(d => d.trackables.Contains(trackable));
 		}
 
 		static void RefreshAll(DataSet dataSet)
 		{
-			foreach (TrackableBehaviour trackable in dataSet.GetTrackableBehaviours())
+			foreach (TrackableBehaviour trackable in dataSet.trackables)
 			{
 				if (trackable != null)
 				{

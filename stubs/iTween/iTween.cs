@@ -143,13 +143,18 @@ public class iTween : MonoBehaviour
 			return;
 
 		this.Kill();
-		if (this.args.Contains("oncomplete"))
-		{
-			GameObject receiver = this.args["oncompletetarget"] as GameObject;
-			if (receiver == null)
-				receiver = this.gameObject;
-			receiver.SendMessage((string)this.args["oncomplete"], this.args["oncompleteparams"], SendMessageOptions.DontRequireReceiver);
-		}
+		this.Send("oncomplete", this.args["oncompleteparams"]);
+	}
+
+	/// <summary>Sends the message named under key to the object under key + "target", else this object.</summary>
+	void Send(string key, object value)
+	{
+		if (!this.args.Contains(key))
+			return;
+		GameObject receiver = this.args[key + "target"] as GameObject;
+		if (receiver == null)
+			receiver = this.gameObject;
+		receiver.SendMessage((string)this.args[key], value, SendMessageOptions.DontRequireReceiver);
 	}
 
 	void Apply(object value)
@@ -166,13 +171,7 @@ public class iTween : MonoBehaviour
 				this.transform.localScale = (Vector3)value;
 				break;
 			default:
-				if (this.args.Contains("onupdate"))
-				{
-					GameObject receiver = this.args["onupdatetarget"] as GameObject;
-					if (receiver == null)
-						receiver = this.gameObject;
-					receiver.SendMessage((string)this.args["onupdate"], value, SendMessageOptions.DontRequireReceiver);
-				}
+				this.Send("onupdate", value);
 				break;
 		}
 	}
@@ -221,18 +220,7 @@ public class iTween : MonoBehaviour
 			case 4: return 1f - Mathf.Cos(t * Mathf.PI / 2f);
 			case 5: return t <= 0f ? 0f : Mathf.Pow(2f, 10f * (t - 1f));
 			case 6: return 1f - Mathf.Sqrt(Mathf.Max(0f, 1f - t * t));
-			case 7:
-			{
-				// A bounce-in is a bounce-out played backwards: hops that grow, then the rise.
-				float u = 1f - t;
-				const float k = 7.5625f, d = 2.75f;
-				float b;
-				if (u < 1f / d) b = k * u * u;
-				else if (u < 2f / d) { u -= 1.5f / d; b = k * u * u + 0.75f; }
-				else if (u < 2.5f / d) { u -= 2.25f / d; b = k * u * u + 0.9375f; }
-				else { u -= 2.625f / d; b = k * u * u + 0.984375f; }
-				return 1f - b;
-			}
+			case 7: return 1f - UITweener.BounceOut(1f - t);
 			case 8: return t * t * (2.70158f * t - 1.70158f);
 			default:
 				if (t <= 0f || t >= 1f)
