@@ -112,7 +112,6 @@ public class Player : IDisposable
 		return Capture(() =>
 		{
 			Engine.Reset();
-			VuforiaManager.ResetAll();
 			if (Settings.DataFolder != null)
 			{
 				Directory.CreateDirectory(Settings.DataFolder);
@@ -162,11 +161,11 @@ public class Player : IDisposable
 	/// <summary>Runs the frame loop for that much game time.</summary>
 	public void Wait(float seconds)
 	{
-		// While a download or an install runs in the background, the frames keep pace with real time.
+		// While a download, an install or a fetch runs in the background, the frames keep pace with real time.
 		for (int i = Mathf.RoundToInt(seconds / FrameStep); i > 0; i--)
 		{
 			RunFrames(1);
-			if (NativeDownloadPlugin.Busy)
+			if (NativeDownloadPlugin.Busy || WWW.Pending > 0)
 				System.Threading.Thread.Sleep((int)(FrameStep * 1000f));
 		}
 	}
@@ -249,13 +248,9 @@ public class Player : IDisposable
 				Console.WriteLine("error: " + e.Message);
 				frames = false;
 			}
-			catch (TargetInvocationException e)
-			{
-				Console.WriteLine("Exception: " + (e.InnerException ?? e));
-			}
 			catch (Exception e)
 			{
-				Console.WriteLine("Exception: " + e);
+				Console.WriteLine("Exception: " + ((e as TargetInvocationException)?.InnerException ?? e));
 			}
 			if (frames)
 			{
@@ -300,8 +295,7 @@ public class Player : IDisposable
 		{
 			throw new CommandException("refused: " + className + " is not showing");
 		}
-		PopupGUIController popup = MySingleton<GUIController>.instance.popupGUIControler;
-		if (popup.holder.activeInHierarchy && component.GetComponentInParent<PopupGUIController>() == null)
+		if (OpenPopup() != "none" && component.GetComponentInParent<PopupGUIController>() == null)
 		{
 			throw new CommandException("refused: the " + OpenPopup() + " popup is open");
 		}
@@ -407,20 +401,11 @@ public class Player : IDisposable
 	/// <summary>Every component of the scene (inactive objects included, prefabs excluded), active ones first.</summary>
 	public static List<Component> SceneComponents(Type type)
 	{
-		List<Component> all = new List<Component>();
-		foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(type))
-		{
-			all.Add((Component)o);
-		}
+		List<Component> all = UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().ToList();
 		if (Scene.Root != null)
 		{
-			foreach (Component c in SceneUtil.Components(type, new[] { Scene.Root }))
-			{
-				if (!all.Contains(c))
-				{
-					all.Add(c);
-				}
-			}
+			HashSet<Component> seen = new HashSet<Component>(all);
+			all.AddRange(SceneUtil.Components(type, new[] { Scene.Root }).Where(seen.Add));
 		}
 		return all;
 	}
@@ -498,17 +483,21 @@ public class Player : IDisposable
 		return c.gameObject.activeInHierarchy ? 0 : 2;
 	}
 
+	static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+
 	public static Type FindType(string className)
 	{
-		foreach (Assembly assembly in new[] { typeof(MasterController).Assembly, typeof(GameObject).Assembly })
+		if (!types.TryGetValue(className, out Type type))
 		{
-			Type type = assembly.GetTypes().FirstOrDefault(t => t.Name == className && typeof(Component).IsAssignableFrom(t));
-			if (type != null)
+			type = new[] { typeof(MasterController).Assembly, typeof(GameObject).Assembly }.SelectMany(a => a.GetTypes())
+				.FirstOrDefault(t => t.Name == className && typeof(Component).IsAssignableFrom(t));
+			if (type == null)
 			{
-				return type;
+				throw new CommandException("unknown class " + className);
 			}
+			types[className] = type;
 		}
-		throw new CommandException("unknown class " + className);
+		return type;
 	}
 
 	/// <summary>A poster target by its trackable name or object name.</summary>

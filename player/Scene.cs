@@ -147,22 +147,18 @@ public static class Scene
 		master.termsOfUseController = Add<TermsOfUseController>("TermsOfUse", states);
 		master.creditsController = Add<CreditsController>("Credits", states);
 		master.nexoPreScanController = Add<NexoPreScanController>("NexoPreScan", states);
-		master.arPhotoController = Section<ARPhotoController>("MinifigSection", states, arGui,
-			DataSetService.DataSetGroupType.Minifig, PopupGUIController.PopupType.WrongPosterMinifig);
-		master.makeAWishController = Section<ARPhotoController>("SantaSection", states, arGui,
-			DataSetService.DataSetGroupType.Santa, PopupGUIController.PopupType.WrongPosterSanta);
-		master.nexoController = Section<NexoController>("NexoSection", states, nexoGui,
-			DataSetService.DataSetGroupType.Nexo, PopupGUIController.PopupType.WrongPosterNexo);
+		master.arPhotoController = Section<ARPhotoController>("MinifigSection", states, arGui);
+		master.makeAWishController = Section<ARPhotoController>("SantaSection", states, arGui);
+		master.nexoController = Section<NexoController>("NexoSection", states, nexoGui);
 
 		// ---- the AR sections' contents ----
-		SceneCharacters.BuildSection("minifig", master.arPhotoController, Prefabs.transform);
-		SceneCharacters.BuildSection("santa", master.makeAWishController, Prefabs.transform);
-		SceneCharacters.BuildSection("nexo", master.nexoController, Prefabs.transform);
+		SceneCharacters.BuildSection("minifig", master.arPhotoController, mainCamera);
+		SceneCharacters.BuildSection("santa", master.makeAWishController, mainCamera);
+		SceneCharacters.BuildSection("nexo", master.nexoController, mainCamera);
 		LinkSections(master, pickGui);
 
-		// ---- blanks for the rest, then the posters' data sets, then wake ----
+		// ---- blanks for the rest, then wake ----
 		FillEmptyFields(new[] { Root, Prefabs });
-		RegisterDataSets(master);
 		Root.SetActive(true);
 
 		// The recording SDK reports that it has initialised once the services listen.
@@ -239,20 +235,27 @@ public static class Scene
 		return view;
 	}
 
+	/// <summary>The parts of every photo screen: flash, camera button, overlays, countdown.</summary>
+	static UITimer BuildPhotoScreen(TakePhotoGUIController screen)
+	{
+		screen.flash = MakeInactive("Flash", screen.holder, typeof(UITexture), typeof(FlashEffect)).GetComponent<FlashEffect>();
+		screen.cameraButton = Button("CameraButton", screen.holder);
+		screen.hideableScreenOverlays = new[] { screen.header, screen.footer };
+		screen.hideableARobjects = new GameObject[0];
+		UITimer countdown = Make("CountdownTimer", screen.holder, typeof(Animator), typeof(UITimer)).GetComponent<UITimer>();
+		countdown.label = Add<UILabel>("label", countdown.gameObject);
+		screen.countdownTimer = countdown;
+		return countdown;
+	}
+
 	/// <summary>The parts shared by the AR and Nexo photo screens: capture, countdown, recording, centre buttons.</summary>
 	static void BuildPosterPhotoScreen(TakePosterPhotoGUIController screen)
 	{
 		GameObject holder = screen.holder;
-		screen.flash = MakeInactive("Flash", holder, typeof(UITexture), typeof(FlashEffect)).GetComponent<FlashEffect>();
-		screen.cameraButton = Button("CameraButton", holder);
-		screen.hideableScreenOverlays = new[] { screen.header, screen.footer };
-		screen.hideableARobjects = new GameObject[0];
-		screen.cameraButtonPulseAnimator = screen.cameraButton.AddComponent<Animator>();
-		UITimer countdown = Make("CountdownTimer", holder, typeof(Animator), typeof(UITimer)).GetComponent<UITimer>();
-		countdown.label = Add<UILabel>("label", countdown.gameObject);
+		UITimer countdown = BuildPhotoScreen(screen);
 		countdown.changeClip = AudioClip.Create("TimerTick", 0.2f);
 		countdown.finishClip = AudioClip.Create("TimerEnd", 0.4f);
-		screen.countdownTimer = countdown;
+		screen.cameraButtonPulseAnimator = screen.cameraButton.AddComponent<Animator>();
 		UIVideoTimer videoTimer = Make("VideoTimer", holder, typeof(Animator), typeof(UIVideoTimer)).GetComponent<UIVideoTimer>();
 		videoTimer.label = Add<UILabel>("label", videoTimer.gameObject);
 		screen.videoTimer = videoTimer;
@@ -309,13 +312,7 @@ public static class Scene
 	static NonARPhotoGUIController BuildNonARPhoto()
 	{
 		NonARPhotoGUIController screen = MakeScreen<NonARPhotoGUIController>("NonARPhotoGUI");
-		screen.flash = MakeInactive("Flash", screen.holder, typeof(UITexture), typeof(FlashEffect)).GetComponent<FlashEffect>();
-		screen.cameraButton = Button("CameraButton", screen.holder);
-		screen.hideableScreenOverlays = new[] { screen.header, screen.footer };
-		screen.hideableARobjects = new GameObject[0];
-		UITimer countdown = Make("CountdownTimer", screen.holder, typeof(Animator), typeof(UITimer)).GetComponent<UITimer>();
-		countdown.label = Add<UILabel>("label", countdown.gameObject);
-		screen.countdownTimer = countdown;
+		BuildPhotoScreen(screen);
 		screen.kidSiloutte = Make("KidSiloutte", screen.holder, typeof(Animator)).GetComponent<Animator>();
 		screen.characterOverlayAnimator = Make("CharacterOverlay", screen.holder, typeof(Animator)).GetComponent<Animator>();
 		screen.character1 = Make("Character1", screen.holder, typeof(UITexture)).transform;
@@ -538,52 +535,16 @@ public static class Scene
 
 	// ================================================================ AR sections
 
-	static T Section<T>(string name, GameObject parent, TakePosterPhotoGUIController screen,
-		DataSetService.DataSetGroupType dataSet, PopupGUIController.PopupType wrongPoster) where T : ARPhotoController
+	static T Section<T>(string name, GameObject parent, TakePosterPhotoGUIController screen) where T : ARPhotoController
 	{
 		T section = Add<T>(name, parent);
-		section.arHolder = Make("arHolder", section.gameObject);
 		section.guiController = screen;
-		section.characters = new List<ARCharacter>();
-		section.posterTargets = new List<TrgTrackableEventHandler>();
-		section.dataSetType = dataSet;
-		section.wrongPosterPopup = wrongPoster;
 		return section;
 	}
 
-	/// <summary>
-	/// What ties the sections to the screens: the Santa pack's download button on the pick-camera
-	/// screen, the character lists read before the sections' own Awake (LegoConfigService may delete
-	/// downloads from its Awake), and the character scroller's range.
-	/// </summary>
+	/// <summary>What ties the Santa section to the pick-camera screen: its pack's download button.</summary>
 	static void LinkSections(MasterController master, PickCameraModeGUIController pickGui)
 	{
-		foreach (ARPhotoController section in new[] { master.arPhotoController, master.makeAWishController, master.nexoController })
-		{
-			if (section.characters == null || section.characters.Count == 0)
-			{
-				section.characters = section.arHolder.GetComponentsInChildren<ARCharacter>(true).ToList();
-			}
-		}
-
-		// A served pack whose selector page is made only at run time (Nexo's powers, in
-		// NexoGUIController.Start) gets a stand-by page until then, as the scene held one: a
-		// download-state page that LegoConfigService's start-up DeleteDownloads can use.
-		foreach (ARCharacter character in master.nexoController.characters.Concat(master.arPhotoController.characters).Concat(master.makeAWishController.characters))
-		{
-			ARAssetLoader loader = character.GetComponent<ARAssetLoader>();
-			if (character.scrollAsset != null || loader == null || loader.BundledWithApp)
-			{
-				continue;
-			}
-			GameObject page = Make(character.name + "-standby-page", Prefabs, typeof(SelectableAsset), typeof(ARAssetDownload));
-			ARAssetDownload download = page.GetComponent<ARAssetDownload>();
-			download.loader = loader;
-			download.asset = page.GetComponent<SelectableAsset>();
-			download.view = BuildDownloadView(page);
-			character.scrollAsset = download.asset;
-		}
-
 		ARAssetDownload santaDownload = pickGui.DownloadSanta;
 		foreach (ARCharacter character in master.makeAWishController.characters)
 		{
@@ -604,53 +565,6 @@ public static class Scene
 		if (santaDownload.loader == null)
 		{
 			Debug.LogWarning("Scene: no downloadable pack in the Santa section for the pick-camera download button");
-		}
-
-		ARPhotoGUIController arGui = (ARPhotoGUIController)master.arPhotoController.guiController;
-		int pages = arGui.scroller.GetComponentsInChildren<SelectableAsset>(true).Length;
-		if (arGui.scroller.xRange == Vector2.zero && pages > 1)
-		{
-			arGui.scroller.xRange = new Vector2(-(pages - 1) * arGui.scroller.pageSize, 0f);
-		}
-	}
-
-	/// <summary>
-	/// One tracker data set per section ("minifig", "santa", "nexo") holding its posters'
-	/// trackables, unless SceneCharacters already put them in one.
-	/// </summary>
-	static void RegisterDataSets(MasterController master)
-	{
-		ObjectTracker tracker = TrackerManager.Instance.GetTracker<ObjectTracker>();
-		var sections = new[]
-		{
-			new KeyValuePair<string, ARPhotoController>("minifig", master.arPhotoController),
-			new KeyValuePair<string, ARPhotoController>("santa", master.makeAWishController),
-			new KeyValuePair<string, ARPhotoController>("nexo", master.nexoController),
-		};
-		foreach (var pair in sections)
-		{
-			HashSet<TrackableBehaviour> trackables = new HashSet<TrackableBehaviour>();
-			foreach (TrgTrackableEventHandler target in pair.Value.posterTargets)
-			{
-				if (target != null)
-				{
-					trackables.UnionWith(target.GetComponentsInChildren<TrackableBehaviour>(true));
-				}
-			}
-			trackables.UnionWith(pair.Value.arHolder.GetComponentsInChildren<TrackableBehaviour>(true));
-			DataSet dataSet = tracker.GetDataSets().FirstOrDefault(d => d.Path == pair.Key);
-			if (dataSet == null)
-			{
-				dataSet = tracker.CreateDataSet();
-				dataSet.Load(pair.Key);
-			}
-			foreach (TrackableBehaviour trackable in trackables)
-			{
-				if (!tracker.GetDataSets().Any(d => d.Contains(trackable)))
-				{
-					dataSet.Add(trackable);
-				}
-			}
 		}
 	}
 }

@@ -103,23 +103,15 @@ public static class SceneCharacters
 			"+clip=Nexo_Sword Tornado_dlb_01,sword-tornado-vo;PowerEffectKeys=tornado;+add=TornadoParticles@fx-tornado"),
 	};
 
-	static Transform prefabs;
-
 	/// <summary>
 	/// Fills one section ("minifig", "santa" or "nexo") before the scene wakes: the characters under
 	/// the controller's arHolder (left inactive for StartAR), posters under the controller in the
 	/// tracker data set named after the section, pages in the character scroller, and the pack
-	/// prefabs under prefabRoot (bundled packs' files written to streamingAssetsPath).
+	/// prefabs under Scene.Prefabs (bundled packs' files written to streamingAssetsPath).
 	/// </summary>
-	public static void BuildSection(string section, ARPhotoController controller, Transform prefabRoot)
+	public static void BuildSection(string section, ARPhotoController controller, Camera arCamera)
 	{
-		prefabs = prefabRoot;
-		if (controller.arHolder == null)
-		{
-			controller.arHolder = Make("arHolder", controller.gameObject);
-		}
-		GameObject holder = controller.arHolder;
-		holder.SetActive(false);
+		GameObject holder = controller.arHolder = MakeInactive("arHolder", controller.gameObject);
 		DataSet dataSet = TrackerManager.Instance.GetTracker<ObjectTracker>().CreateDataSet();
 		dataSet.Load(section);
 		controller.dataSetType = (DataSetService.DataSetGroupType)Enum.Parse(typeof(DataSetService.DataSetGroupType), Title(section));
@@ -157,7 +149,7 @@ public static class SceneCharacters
 		}
 		if (common != null)
 		{
-			BuildNexoTargets(controller, dataSet);
+			BuildNexoTargets(controller, dataSet, arCamera);
 		}
 	}
 
@@ -165,7 +157,7 @@ public static class SceneCharacters
 	{
 		GameObject go = Make(spec.Name, holder, spec.Section == "santa" ? typeof(WishARCharacter) : typeof(ARCharacter));
 		ARCharacter character = go.GetComponent<ARCharacter>();
-		GameObject body = Body(spec, spec.Pack == null ? go.transform : prefabs);
+		GameObject body = Body(spec, spec.Pack == null ? go : Scene.Prefabs);
 		Component controller;
 		if (spec.Pack == null)
 		{
@@ -237,9 +229,9 @@ public static class SceneCharacters
 	/// per key: an AudioSource per source key, a clip per clip key, a ParticleGroup of one
 	/// ParticleSystem per particle key, a rendered object per object key.
 	/// </summary>
-	static GameObject Body(Spec spec, Transform parent)
+	static GameObject Body(Spec spec, GameObject parent)
 	{
-		GameObject body = MakeInactive(spec.Name + "-model", parent.gameObject,
+		GameObject body = MakeInactive(spec.Name + "-model", parent,
 			typeof(Animator), typeof(AudioHolder), typeof(ParticleHolder), typeof(ObjectHolder));
 		Visible(Make("mesh", body));
 		body.GetComponent<AudioHolder>().AudioClips = spec.Clips.Distinct().Select(k =>
@@ -304,7 +296,7 @@ public static class SceneCharacters
 	/// placed by PsuedoChild, follows whichever part was found last); TargetManager watches both, and
 	/// an effects camera follows the AR camera's projection.
 	/// </summary>
-	static void BuildNexoTargets(ARPhotoController controller, DataSet dataSet)
+	static void BuildNexoTargets(ARPhotoController controller, DataSet dataSet, Camera arCamera)
 	{
 		ARCharacter first = controller.characters[0];
 		TrgTrackableEventHandler shield = Poster("nexo-shield", controller.gameObject, dataSet, first, typeof(TrgTrackableEventHandler));
@@ -329,20 +321,14 @@ public static class SceneCharacters
 		targets.poster = poster;
 		GameObject content = Visible(Make("nexo-poster-content", controller.arHolder, typeof(PsuedoChild), typeof(Billboard), typeof(SpriteSheetView)));
 		content.GetComponent<PsuedoChild>().parent = poster.CurrentHolder;
-
-		Camera main = Components(typeof(Camera), new[] { controller.transform.root.gameObject }).Cast<Camera>()
-			.FirstOrDefault(c => c.CompareTag("MainCamera"));
-		if (main != null)
-		{
-			Make("nexo-effects-camera", controller.arHolder, typeof(Camera), typeof(SecondaryARCamera)).GetComponent<SecondaryARCamera>().ArCamera = main;
-		}
+		Make("nexo-effects-camera", controller.arHolder, typeof(Camera), typeof(SecondaryARCamera)).GetComponent<SecondaryARCamera>().ArCamera = arCamera;
 	}
 
 	/// <summary>
-	/// Gives each empty public field of a script (its own classes, not [HideInInspector]) a blank:
-	/// a clip, a material, a curve, an empty list, or a child object named after the field holding
-	/// the component (a particle field takes the object's own system when it has one); arrays get
-	/// two entries.
+	/// Gives each empty public object field of a script (its own classes, not [HideInInspector]) a
+	/// blank: a clip, a material, or a child object named after the field holding the component (a
+	/// particle field takes the object's own system when it has one); arrays get two entries. The
+	/// other empty fields get SceneUtil's blanks with the rest of the scene.
 	/// </summary>
 	static void Fill(Component script)
 	{
@@ -356,19 +342,7 @@ public static class SceneCharacters
 				{
 					continue;
 				}
-				if (type == typeof(string[]))
-				{
-					f.SetValue(script, new string[0]);
-				}
-				else if (type == typeof(AnimationCurve))
-				{
-					f.SetValue(script, AnimationCurve.Linear(0f, 0f, 1f, 1f));
-				}
-				else if (type == typeof(List<Material>))
-				{
-					f.SetValue(script, new List<Material>());
-				}
-				else if (type.IsArray && typeof(Object).IsAssignableFrom(type.GetElementType()))
+				if (type.IsArray && typeof(Object).IsAssignableFrom(type.GetElementType()))
 				{
 					Array array = Array.CreateInstance(type.GetElementType(), 2);
 					for (int i = 0; i < array.Length; i++)
@@ -393,7 +367,7 @@ public static class SceneCharacters
 		}
 		if (type == typeof(Material))
 		{
-			return new Material(Shader.Find("Standard")) { name = name };
+			return BlankMaterial(name);
 		}
 		if (type == typeof(ParticleSystem) && owner.GetComponent<ParticleSystem>() != null)
 		{
@@ -437,7 +411,7 @@ public static class SceneCharacters
 		if (field.FieldType == typeof(GameObject))
 		{
 			// A prefab (active, under the inactive prefab root) holding the named script.
-			return Visible(Make(field.Name, prefabs.gameObject, ScriptType(values[0])));
+			return Visible(Make(field.Name, Scene.Prefabs, ScriptType(values[0])));
 		}
 		return values[0];
 	}
@@ -449,7 +423,7 @@ public static class SceneCharacters
 
 	static GameObject Visible(GameObject go)
 	{
-		go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = go.name };
+		go.AddComponent<MeshRenderer>().sharedMaterial = BlankMaterial(go.name);
 		return go;
 	}
 
