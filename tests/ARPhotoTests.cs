@@ -4,46 +4,20 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 10-16 and 18-20: pick camera mode, AR photo, wrong poster, selector, countdown, photos, make a wish, non-AR.</summary>
+/// <summary>Jobs 10, 12-16, 18 and 20: pick camera mode, AR photo, wrong poster, selector, countdown, photos, non-AR (11 in ScreenTests, 19 in CharacterTests).</summary>
 public class ARPhotoTests : AppTest
 {
-	static MasterController Master { get { return MySingleton<MasterController>.instance; } }
-	static GUIController Gui { get { return MySingleton<GUIController>.instance; } }
 	static ScanningOutlineController Outline { get { return Gui.arPhotoGUIController.outlineController; } }
 	static string Label { get { return ((UITimer)Gui.arPhotoGUIController.countdownTimer).label.text; } }
 	const string Home = "press AppStartGUIController.StartBtnPressed", AR = "press PickCameraModeGUIController.PressedARButton";
 
-	static void SeenInstructions()
-	{
-		PlayerPrefs.SetInt("hasSeenARInstructionsBefore", 1);
-		PlayerPrefs.SetInt("hasSeenNonARInstructionsBefore", 1);
-	}
-
-	/// <summary>Starts with the instructions seen and enters the AR section through the given home button.</summary>
-	void EnterAR(string start = Home, Action prefs = null)
-	{
-		Start(prefs: () => { SeenInstructions(); prefs?.Invoke(); });
-		Run(start, "wait 1", AR, "wait 1");
-	}
-
 	void Leave(string screen) { Run("press " + screen + ".PressedHomeButton", "wait 1"); }
-
-	/// <summary>Downloads and installs the pack of the ARAssetDownload on that object.</summary>
-	void Install(string owner)
-	{
-		ARAssetDownload download = Player.Find<ARAssetDownload>(owner);
-		Func<NativeDownload.Status> status = () => NativeDownload.GetStatus(download.loader.GetAssetUrl());
-		Run("press " + owner + ":ARAssetDownload.PressedDownload");
-		Assert.True(WaitFor(() => status() == NativeDownload.Status.Downloaded, 10));
-		Run("press " + owner + ":ARAssetDownload.PressedInstall");
-		Assert.True(WaitFor(() => status() == NativeDownload.Status.Installed, 10));
-	}
 
 	static string[] Photos() { return Player.GalleryFiles().Where(f => f.EndsWith("_ARPhoto.png")).ToArray(); }
 
 	static Texture2D Read(string file, byte[] magic)
 	{
-		byte[] bytes = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, Scene.GalleryFolder, file));
+		byte[] bytes = File.ReadAllBytes(Path.Combine(GalleryFolder, file));
 		Assert.Equal(magic, bytes.Take(magic.Length).ToArray());
 		Texture2D texture = new Texture2D(2, 2);
 		Assert.True(texture.LoadImage(bytes));
@@ -78,40 +52,9 @@ public class ARPhotoTests : AppTest
 	}
 
 	[Fact]
-	public void FirstVisitsGoToTheInstructionsOnceAndSetTheirFlags()
-	{
-		Start();
-		InstructionsGUIController instructions = Gui.instructionsGUIController;
-		Run(Home, "wait 1", AR, "wait 1");
-		Assert.Equal(AppState.Instructions, State);
-		Assert.Equal(1, PlayerPrefs.GetInt("hasSeenARInstructionsBefore"));
-		Assert.True(instructions.movingHolder.gameObject.activeSelf);
-		Assert.False(instructions.closeButton.activeSelf);
-		Run("press InstructionsGUIController.PressedCloseButton", "wait 1");
-		Assert.Equal(AppState.ARPhoto, State);
-		Assert.True(Outline.scannerPanelAnimator.GetBool("ShouldBeVisible"));
-
-		// The AR flag also covers make a wish; the non-AR screen has its own, and a static page.
-		Leave("ARPhotoGUIController");
-		Run("press AppStartGUIController.StartSantaBtnPressed", "wait 1", AR, "wait 1");
-		Assert.Equal(AppState.MakeAWish, State);
-		Leave("ARPhotoGUIController");
-		Run(Home, "wait 1", "press PickCameraModeGUIController.PressedNonARButton", "wait 1");
-		Assert.Equal(AppState.Instructions, State);
-		Assert.Equal(1, PlayerPrefs.GetInt("hasSeenNonARInstructionsBefore"));
-		Assert.True(instructions.nonARInstructions.activeSelf && instructions.specialCloseButton.activeSelf);
-		Assert.False(instructions.movingHolder.gameObject.activeSelf);
-		Run("press InstructionsGUIController.PressedCloseButton", "wait 1");
-		Assert.Equal(AppState.NonARPhoto, State);
-		Leave("NonARPhotoGUIController");
-		Run(Home, "wait 1", "press PickCameraModeGUIController.PressedNonARButton", "wait 1");
-		Assert.Equal(AppState.NonARPhoto, State);
-	}
-
-	[Fact]
 	public void APosterShowsItsCharacterALossPausesItAndAfterFiveSecondsResetsIt()
 	{
-		EnterAR();
+		StartAR();
 		Run("track minifig-poster", "wait 1");
 		ARCharacter minifig = Player.ActiveCharacter();
 		Assert.Equal("minifig", minifig.name);
@@ -139,7 +82,7 @@ public class ARPhotoTests : AppTest
 	[Fact]
 	public void AnotherSectionsPosterShowsThisSectionsWrongPosterPopupUntilItIsLost()
 	{
-		EnterAR();
+		StartAR();
 		PopupGUIController popups = Gui.popupGUIControler;
 		Run("track santa-poster");
 		Assert.Equal("WrongPosterMinifig", Popup);
@@ -165,7 +108,7 @@ public class ARPhotoTests : AppTest
 	[Fact]
 	public void TheSelectorCentresADraggedCharacterAndRefusesOneNotDownloaded()
 	{
-		EnterAR();
+		StartAR();
 		ARPhotoGUIController gui = Gui.arPhotoGUIController;
 		Run("track minifig-poster", "wait 1", "anim FinishedPoseLoop", "wait 1");
 		Assert.True(gui.selectorAnim.GetBool("ShowCharacterSelect"));
@@ -189,7 +132,7 @@ public class ARPhotoTests : AppTest
 	[Fact]
 	public void PlayCountsDownThreeTwoOneThenPosesAndPauseHoldsBoth()
 	{
-		EnterAR();
+		StartAR();
 		Run("track minifig-poster", "wait 1", "anim StartedBeckon", "press ARPhotoGUIController.PlayButtonPressed");
 		Animator animator = Player.ActiveCharacter().animator;
 		Assert.Equal("3", Label);
@@ -213,7 +156,7 @@ public class ARPhotoTests : AppTest
 	[Fact]
 	public void APhotoIsAScreenSizedJpegWithAPngThumbnailAThreeAndAHalfthOfIt()
 	{
-		EnterAR();
+		StartAR();
 		Run("track minifig-poster", "wait 1", "press ARPhotoGUIController.TakePhoto", "wait 1");
 		string photo = Assert.Single(Photos());
 		Assert.Matches(@"^\d{12}_ARPhoto\.png$", photo);
@@ -227,26 +170,18 @@ public class ARPhotoTests : AppTest
 		Assert.Equal(new[] { 439, 439 }, new[] { thumb.width, thumb.height });
 		Color32 expected = ScreenBuffer.DefaultColor, seen = thumb.GetPixel(200, 200);
 		Assert.True(Math.Abs(seen.r - expected.r) + Math.Abs(seen.g - expected.g) + Math.Abs(seen.b - expected.b) < 12);
-
-		// Half the screen: half the mask.
-		EnterAR(prefs: () => App.Settings.SetScreen("768x1024"));
-		Run("track minifig-poster", "wait 1", "press ARPhotoGUIController.TakePhoto", "wait 1");
-		string last = Photos().Last();
-		Assert.Equal(768, Read(last, new byte[] { 0xFF, 0xD8 }).width);
-		Assert.Equal(219, Read(last.Replace(".png", "_THUMB.png"), new byte[] { 0x89, 0x50 }).height);
 	}
 
 	[Fact]
 	public void TheFiftiethPhotoIsTheLastAndThenTheGalleryIsFull()
 	{
 		byte[] png = new Texture2D(2, 2).EncodeToPNG();
-		EnterAR(prefs: () =>
+		StartAR(() =>
 		{
-			string folder = Path.Combine(Application.persistentDataPath, Scene.GalleryFolder);
-			Directory.CreateDirectory(folder);
+			Directory.CreateDirectory(GalleryFolder);
 			for (int i = 0; i < 49; i++)
 			{
-				File.WriteAllBytes(Path.Combine(folder, "2001010000" + i.ToString("00") + "_ARPhoto_THUMB.png"), png);
+				File.WriteAllBytes(Path.Combine(GalleryFolder, "2001010000" + i.ToString("00") + "_ARPhoto_THUMB.png"), png);
 			}
 		});
 		Run("press ARPhotoGUIController.TakePhoto", "wait 1");
@@ -260,7 +195,7 @@ public class ARPhotoTests : AppTest
 	[Fact]
 	public void LeavingForTheGalleryUnloadsTheCharactersAndAsksForARatingOnce()
 	{
-		EnterAR();
+		StartAR();
 		Run("track minifig-poster", "wait 1", "press ARPhotoGUIController.PressedHomeButton", "wait 1");
 		Assert.Equal("none", Popup);
 		Run(Home, "wait 1", AR, "wait 1", "track minifig-poster", "wait 1");
@@ -275,47 +210,11 @@ public class ARPhotoTests : AppTest
 		Assert.Equal("none", Popup);
 
 		// Never on the samsung build.
-		EnterAR(prefs: () => PlayerPrefs.SetInt("sawRatingPrompt", 0));
+		StartAR(() => PlayerPrefs.SetInt("sawRatingPrompt", 0));
 		Master.samsungBuild = true;
 		Run("press ARPhotoGUIController.GalleryBtnPressed", "wait 1");
 		Assert.Equal(AppState.Gallery, State);
 		Assert.Equal("none", Popup);
-	}
-
-	[Fact]
-	public void MakeAWishRunsTheSantaWishGiftsBubblesAndSpinner()
-	{
-		Start(prefs: SeenInstructions);
-		Run("press AppStartGUIController.StartSantaBtnPressed", "wait 1");
-		Install("DownloadSanta");
-		Run(AR, "wait 1", "track santa-poster", "wait 1");
-		Assert.Equal(AppState.MakeAWish, State);
-		Assert.True(Master.IsSantaMode);
-		ARCharacter santa = Player.ActiveCharacter();
-		Assert.Equal("santa", santa.name);
-		Animator animator = santa.animator;
-		Run("anim AnimEvent_SetVisible", "anim AnimEvent_ShowBubbles", "anim AnimEvent_PopBubble car");
-		Assert.True(animator.GetBool("Visible"));
-		MeshRenderer[] shells = new[] { "car", "plane", "trike" }.Select(t => santa.GetComponentsInChildren<Transform>(true)
-			.First(c => c.name == "bubble-" + t).GetComponentInChildren<MeshRenderer>(true)).ToArray();
-		Assert.Equal(new[] { false, true, true }, shells.Select(r => r.enabled).ToArray());
-
-		Run("anim AnimEvent_SetNewGiftIndex 0");
-		int gift = animator.GetInteger("GiftIndex");
-		Assert.NotEqual(0, gift);
-		Run("anim AnimEvent_SetNewGiftIndex " + gift);
-		Assert.Equal(3 - gift, animator.GetInteger("GiftIndex"));
-
-		Rotator spinner = santa.GetComponentInChildren<Rotator>(true);
-		Quaternion before = spinner.transform.localRotation;
-		Run("wait 0.5");
-		Assert.NotEqual(before, spinner.transform.localRotation);
-		Run("press ARPhotoGUIController.PressedPause");
-		before = spinner.transform.localRotation;
-		Run("wait 0.5");
-		Assert.Equal(before, spinner.transform.localRotation);
-		Run("press ARPhotoGUIController.TakePhoto", "wait 1");
-		Assert.Single(Photos());
 	}
 
 	[Fact]

@@ -12,17 +12,34 @@ public abstract class AppTest : IDisposable
 	protected readonly string Data = Path.Combine(Path.GetTempPath(), "app-test-" + Guid.NewGuid().ToString("N"));
 	protected Player App;
 
-	/// <summary>Starts the app; prefs are PlayerPrefs written before the scene wakes; serverRoot: the folder the content server serves.</summary>
-	protected string Start(bool server = true, bool online = true, Action prefs = null, string serverRoot = null)
+	/// <summary>All that was printed since the last Start.</summary>
+	protected string Printed = "";
+
+	/// <summary>Starts the app; prefs are PlayerPrefs written before the scene wakes; serverRoot: the folder the content server serves; screen: "WxH".</summary>
+	protected string Start(bool server = true, Action prefs = null, string serverRoot = null, string screen = null)
 	{
 		App?.Dispose();
-		App = new Player(new PlayerSettings { DataFolder = Data, StartServer = server, InternetReachable = online, ServerRoot = serverRoot, Echo = false });
+		App = new Player(new PlayerSettings { DataFolder = Data, StartServer = server, ServerRoot = serverRoot, Echo = false });
+		if (screen != null) App.Settings.SetScreen(screen);
 		if (prefs != null)
 		{
 			Engine.DataFolder = Data;
 			prefs();
 		}
-		return App.Start();
+		return Printed = App.Start();
+	}
+
+	/// <summary>Starts with the instructions seen and enters the AR photo screen from AppStart.</summary>
+	protected void StartAR(Action prefs = null)
+	{
+		Start(prefs: () => { SeenInstructions(); prefs?.Invoke(); });
+		Run("press AppStartGUIController.StartBtnPressed", "wait 1", "press PickCameraModeGUIController.PressedARButton", "wait 1");
+	}
+
+	protected static void SeenInstructions()
+	{
+		PlayerPrefs.SetInt("hasSeenARInstructionsBefore", 1);
+		PlayerPrefs.SetInt("hasSeenNonARInstructionsBefore", 1);
 	}
 
 	/// <summary>Runs the commands in order and returns what they printed.</summary>
@@ -30,7 +47,19 @@ public abstract class AppTest : IDisposable
 	{
 		string output = "";
 		foreach (var line in lines) output += App.Execute(line);
+		Printed += output;
 		return output;
+	}
+
+	/// <summary>A user downloading the pack of the ARAssetDownload on that object once its link has come: download, then install.</summary>
+	protected void Install(string owner)
+	{
+		ARAssetLoader loader = Player.Find<ARAssetDownload>(owner).loader;
+		Assert.True(WaitFor(() => loader.GetAssetUrl().StartsWith("http")));
+		Run("press " + owner + ":ARAssetDownload.PressedDownload");
+		Assert.True(WaitFor(() => NativeDownload.GetStatus(loader.GetAssetUrl()) >= NativeDownload.Status.Downloaded, 10));
+		Run("press " + owner + ":ARAssetDownload.PressedInstall");
+		Assert.True(WaitFor(() => NativeDownload.GetStatus(loader.GetAssetUrl()) == NativeDownload.Status.Installed, 10));
 	}
 
 	/// <summary>Runs `wait 0.1` until the condition holds or that much real time passed (downloads run in real time).</summary>
@@ -45,7 +74,10 @@ public abstract class AppTest : IDisposable
 		return condition();
 	}
 
-	protected AppState State { get { return MySingleton<MasterController>.instance.currentState; } }
+	protected static GUIController Gui { get { return MySingleton<GUIController>.instance; } }
+	protected static MasterController Master { get { return MySingleton<MasterController>.instance; } }
+	protected static string GalleryFolder { get { return Path.Combine(Application.persistentDataPath, Scene.GalleryFolder); } }
+	protected AppState State { get { return Master.currentState; } }
 	protected string Popup { get { return Player.OpenPopup(); } }
 
 	public void Dispose()

@@ -1,5 +1,6 @@
-// Jobs 39-40: character effects on animation events (one test per controller family), the visual
-// helpers, and the rules they rest on: pause and resume, stop and reset, holder lookups, MaterialFade.
+// Jobs 39-40 and 19: character effects on animation events (one test per controller family; the Santa
+// family's is make a wish's), the visual helpers, and the rules they rest on: pause and resume, stop and
+// reset, MaterialFade.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,10 +8,7 @@ using Xunit;
 
 public class CharacterTests : AppTest
 {
-	static readonly string[] ToAR = { "press AppStartGUIController.StartBtnPressed", "press PickCameraModeGUIController.PressedARButton", "press InstructionsGUIController.PressedCloseButton" };
 	GameObject model;
-
-	void StartAR() { Start(); Run(ToAR); }
 
 	/// <summary>Tracks the poster; the active character's animated object (a loaded pack's clone).</summary>
 	GameObject Track(string poster)
@@ -21,20 +19,8 @@ public class CharacterTests : AppTest
 
 	GameObject Model() { return model = Player.ActiveCharacter() == null ? null : Player.AnimatorObject(Player.ActiveCharacter()); }
 
-	/// <summary>A user downloading a pack once the config (with its link) has come: download, then install.</summary>
-	void Install(string page)
-	{
-		ARAssetLoader loader = Player.Find<ARAssetDownload>(page).loader;
-		Assert.True(WaitFor(() => loader.GetAssetUrl().StartsWith("http")));
-		Run("press " + page + ":ARAssetDownload.PressedDownload");
-		Assert.True(WaitFor(() => NativeDownload.GetStatus(loader.GetAssetUrl()) >= NativeDownload.Status.Downloaded));
-		Run("press " + page + ":ARAssetDownload.PressedInstall");
-		Assert.True(WaitFor(() => NativeDownload.GetStatus(loader.GetAssetUrl()) == NativeDownload.Status.Installed));
-	}
-
 	AudioSource Src(string key) { return model.GetComponent<AudioHolder>().GetSource(key); }
 	ParticleSystem Fx(string key) { return model.GetComponent<ParticleHolder>().GetParticles(key).GetComponent<ParticleSystem>(); }
-	T On<T>(string name = null) where T : Component { return Player.Find<T>(name); }
 
 	[Fact]
 	public void MinifigEventsPlayTheClonedPacksSourcesAndParticles()
@@ -82,7 +68,7 @@ public class CharacterTests : AppTest
 		Run("wait 1.2");
 		Assert.True(bolt == null);
 
-		GameObject notice = MySingleton<MasterController>.instance.copyrightController.holder;
+		GameObject notice = Master.copyrightController.holder;
 		StarWarsReyEffects rey = Track("rey-poster").GetComponent<StarWarsReyEffects>();
 		Assert.True(notice.activeSelf);
 		Run("anim AnimEvent_PlayAudioForLoop 3");
@@ -94,26 +80,40 @@ public class CharacterTests : AppTest
 	}
 
 	[Fact]
-	public void SantaEventsPopBubblesPlayToysAndSnow()
+	public void MakeAWishSantaPopsBubblesPicksGiftsPlaysToysSpinsAndSnows()
 	{
-		Start();
-		Run("press AppStartGUIController.StartSantaBtnPressed");
+		Start(prefs: SeenInstructions);
+		Run("press AppStartGUIController.StartSantaBtnPressed", "wait 1");
 		Install("DownloadSanta");
-		Run("press PickCameraModeGUIController.PressedARButton", "press InstructionsGUIController.PressedCloseButton");
+		Run("press PickCameraModeGUIController.PressedARButton", "wait 1");
 		Track("santa-poster");
 		Assert.Equal(AppState.MakeAWish, State);
+		Animator animator = Player.ActiveCharacter().animator;
 		Assert.DoesNotContain("does not contain", Run("anim AnimEvent_SetVisible", "anim AnimEvent_ShowBubbles", "anim AnimEvent_PopBubble car", "anim AnimEvent_PlayToyClip 1"));
-		Transform bubble = model.GetComponent<ObjectHolder>().GetGameObject("car").transform.Find("bubble-car");
+		Assert.True(animator.GetBool("Visible"));
+		ObjectHolder toys = model.GetComponent<ObjectHolder>();
+		Transform bubble = toys.GetGameObject("car").transform.Find("bubble-car");
 		Assert.False(bubble.GetComponentInChildren<MeshRenderer>().enabled);
+		Assert.True(toys.GetGameObject("plane").transform.Find("bubble-plane").GetComponentInChildren<MeshRenderer>().enabled);
 		Assert.True(bubble.GetComponentInChildren<ParticleSystem>().isPlaying);
 		Assert.Equal(3000, bubble.GetComponent<Renderer>().material.renderQueue);
 		Assert.True(Src("toy").isPlaying && Src("toy").clip.name == "toy-plane");
-		Transform spinner = model.GetComponent<ObjectHolder>().GetGameObject("spinner").transform;
+
+		// A new gift index is never the current one.
+		Run("anim AnimEvent_SetNewGiftIndex 0");
+		int gift = animator.GetInteger("GiftIndex");
+		Assert.NotEqual(0, gift);
+		Run("anim AnimEvent_SetNewGiftIndex " + gift);
+		Assert.Equal(3 - gift, animator.GetInteger("GiftIndex"));
+
+		Transform spinner = toys.GetGameObject("spinner").transform;
 		Quaternion turned = spinner.rotation;
 		Run("wait 0.2", "press TakePosterPhotoGUIController.PressedPause");
 		Assert.NotEqual(turned, turned = spinner.rotation);
 		Run("wait 0.3");
 		Assert.True(turned.Equals(spinner.rotation) && !Src("toy").isPlaying);
+		Run("press ARPhotoGUIController.TakePhoto", "wait 1");
+		Assert.Single(Player.GalleryFiles(), f => f.EndsWith("_ARPhoto.png"));
 
 		Track("santa-2016-poster");
 		Run("anim AnimEvent_SetVisible");
@@ -183,7 +183,7 @@ public class CharacterTests : AppTest
 		Run("wait 0.1");
 		Assert.Equal(0.4f, mat.alphaMat.GetFloat("_Alpha"));
 
-		AnimatorManager rigs = On<AnimatorManager>();
+		AnimatorManager rigs = Player.Find<AnimatorManager>();
 		Run("press AnimatorManager.PauseAnimations");
 		Assert.True(rigs.animators.All(a => a.GetComponent<Animator>().speed == 0f));
 		Run("press AnimatorManager.PlayAnimations");
@@ -194,17 +194,17 @@ public class CharacterTests : AppTest
 	public void VisualHelpersOnTheARScreenChangeTheirObjectsEachFrame()
 	{
 		StartAR();
-		Material scan = On<AnimatedTextureUV>("ScanAnimation").GetComponent<Renderer>().material;
+		Material scan = Player.Find<AnimatedTextureUV>("ScanAnimation").GetComponent<Renderer>().material;
 		Vector2 frame = scan.GetTextureOffset("_MainTex");
 		Run("wait 0.3");
 		Assert.NotEqual(frame, scan.GetTextureOffset("_MainTex"));
 		Assert.Equal(new Vector2(1f / 24f, 1f), scan.GetTextureScale("_MainTex"));
 
-		Camera viewport = On<UIViewport>().GetComponent<Camera>();
+		Camera viewport = Player.Find<UIViewport>().GetComponent<Camera>();
 		Assert.True(viewport.enabled && viewport.rect.x > 0f && viewport.rect.xMax < 1f && viewport.rect.y > 0f && viewport.rect.yMax < 1f);
 		Assert.Equal(viewport.rect.height, viewport.orthographicSize, 4);
 
-		PositionTweener hint = On<PositionTweener>();
+		PositionTweener hint = Player.Find<PositionTweener>();
 		Run("press PositionTweener.TweenIn", "wait 0.5");
 		Assert.Equal(hint.EndPos, ((RectTransform)hint.transform).anchoredPosition3D);
 		Run("press PositionTweener.TweenOut", "wait 0.5");
@@ -224,8 +224,8 @@ public class CharacterTests : AppTest
 		Assert.Contains("miner-model On Enable", Run("track miner-poster", "wait 0.2"));
 		Assert.Contains("miner-model On Disable", Run("track clay-poster", "wait 0.2"));
 
-		Run("back", "wait 1", "press AppStartGUIController.GalleryBtnPressed", "wait 1");
-		ConstrainDimensions gallery = On<ConstrainDimensions>();
+		Run("press ARPhotoGUIController.GalleryBtnPressed", "wait 1");
+		ConstrainDimensions gallery = Player.Find<ConstrainDimensions>();
 		Assert.Equal(gallery.constrainTo.width / gallery.constrainTo.height, gallery.GetComponent<AspectRatioFitter>().aspectRatio);
 	}
 
@@ -235,15 +235,15 @@ public class CharacterTests : AppTest
 		Start();
 		Run("press AppStartGUIController.StartNexoBtnPressed", "press NexoPreScanGUIController.PressedNexoButton", "press InstructionsGUIController.PressedCloseButton");
 		Run("track nexo-shield", "wait 0.3", "drag PowerScroller:ScrollView -800", "wait 1");
-		HorizontalTilingBackground tiles = On<HorizontalTilingBackground>();
+		HorizontalTilingBackground tiles = Player.Find<HorizontalTilingBackground>();
 		Assert.True(tiles.target.localPosition.x < -400f);
 		Assert.Equal(-(tiles.target.localPosition.x / 256f + 0.1f), tiles.testTexture.uvRect.x, 3);
-		Assert.Equal(Camera.main.projectionMatrix[2, 2], On<SecondaryARCamera>().GetComponent<Camera>().projectionMatrix[2, 2]);
+		Assert.Equal(Camera.main.projectionMatrix[2, 2], Player.Find<SecondaryARCamera>().GetComponent<Camera>().projectionMatrix[2, 2]);
 		Assert.NotEqual(-1.0006f, Camera.main.projectionMatrix[2, 2], 4);
-		PsuedoChild content = On<PsuedoChild>();
+		PsuedoChild content = Player.Find<PsuedoChild>();
 		Assert.Same(content.parent, content.transform.parent);
 
-		ReticleView reticle = On<ReticleView>();
+		ReticleView reticle = Player.Find<ReticleView>();
 		Run("press ReticleView.TriggerFadeIn", "wait 0.2");
 		Assert.True(reticle.rotateIcon.gameObject.activeSelf && !reticle.frame.gameObject.activeSelf);
 		Assert.InRange(reticle.rotateIcon.GetComponent<Image>().color.a, 0.2f, 0.8f);

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -32,18 +31,6 @@ public class ConfigTests : AppTest
 		return root;
 	}
 
-	/// <summary>Runs the frame loop until done (real time: the fetch runs in the background); returns what was printed.</summary>
-	string Until(Func<string, bool> done, string output = "")
-	{
-		for (int i = 0; i < 100 && !done(output); i++)
-		{
-			output += Run("wait 0.1");
-			Thread.Sleep(20);
-		}
-		Assert.True(done(output));
-		return output;
-	}
-
 	static void Cache(string config, DateTime expires, int version = 8)
 	{
 		PlayerPrefs.SetInt("ConfigVersion", version);
@@ -65,51 +52,47 @@ public class ConfigTests : AppTest
 	public void ConfigIsFetchedCachedAndUsedWithinMaxAge()
 	{
 		string root = Root(Config("'assetLinks':{'android-santa':'" + V2Santa + "'}"));
-		string output = Until(_ => Cached, Start(serverRoot: root));
-		Assert.Contains(Fetch + "en-us/go/18/2/android?format=json]", output);
+		Start(serverRoot: root);
+		Assert.True(WaitFor(() => Cached));
+		Assert.Contains(Fetch + "en-us/go/18/2/android?format=json]", Printed);
 		Assert.Equal(V2Santa, SantaUrl);
 		double maxAge = (DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("ExpirationDate"))) - DateTime.UtcNow).TotalSeconds;
 		Assert.InRange(maxAge, 3500, 3600);
 
-		output = Start(serverRoot: root) + Run("wait 1");
-		Assert.DoesNotContain(Fetch, output);
+		Start(serverRoot: root);
+		Run("wait 1");
+		Assert.DoesNotContain(Fetch, Printed);
 		Assert.Equal(V2Santa, SantaUrl);
 	}
 
 	[Fact]
 	public void ServerDownKeepsTheBuiltInOrCachedConfig()
 	{
-		string output = Start(server: false);
-		output = Until(o => o.Contains("Manifest download error"), output);
+		Start(server: false);
+		Assert.True(WaitFor(() => Printed.Contains("Manifest download error")));
 		Assert.Equal(BuiltInSanta, SantaUrl);
 		Assert.False(Cached);
 		Run("press AppStartGUIController.StartBtnPressed", "wait 1");
 		Assert.Equal(AppState.PickCameraMode, State);
 
-		output = Start(server: false, prefs: () => Cache(Config("'assetLinks':{'android-santa':'" + V2Santa + "'}"), DateTime.UtcNow.AddSeconds(-1)));
-		output = Until(o => o.Contains("Manifest download error"), output);
-		Assert.Contains(Fetch, output);
+		Start(server: false, prefs: () => Cache(Config("'assetLinks':{'android-santa':'" + V2Santa + "'}"), DateTime.UtcNow.AddSeconds(-1)));
+		Assert.True(WaitFor(() => Printed.Contains("Manifest download error")));
+		Assert.Contains(Fetch, Printed);
 		Assert.Equal(V2Santa, SantaUrl);
 	}
 
 	[Fact]
-	public void CacheIsUsedOnlyBeforeItsExpiry()
+	public void AMalformedExpiryDateFetchesAgain()
 	{
-		string config = Config("'assetLinks':{'android-santa':'" + V2Santa + "'}");
-		Assert.DoesNotContain(Fetch, Start(server: false, prefs: () => Cache(config, DateTime.UtcNow.AddSeconds(30))));
-		Assert.Equal(V2Santa, SantaUrl);
-		Assert.Contains(Fetch, Start(server: false, prefs: () => Cache(config, DateTime.UtcNow.AddSeconds(-30))));
-		Assert.Contains(Fetch, Start(server: false, prefs: () => { Cache(config, DateTime.UtcNow); PlayerPrefs.SetString("ExpirationDate", "soon"); }));
+		Assert.Contains(Fetch, Start(server: false, prefs: () => { Cache(Config(""), DateTime.UtcNow.AddHours(1)); PlayerPrefs.SetString("ExpirationDate", "soon"); }));
 	}
 
 	[Fact]
 	public void ConfigVersionBelow6DeletesDownloadsBelow8DropsTheCache()
 	{
 		Start();
-		Run("press AppStartGUIController.StartSantaBtnPressed", "wait 1", "press DownloadSanta:ARAssetDownload.PressedDownload");
-		Until(_ => NativeDownload.GetStatus(BuiltInSanta) == NativeDownload.Status.Downloaded);
-		Run("press DownloadSanta:ARAssetDownload.PressedInstall");
-		Until(_ => NativeDownload.GetStatus(BuiltInSanta) == NativeDownload.Status.Installed);
+		Run("press AppStartGUIController.StartSantaBtnPressed", "wait 1");
+		Install("DownloadSanta");
 		string pack = NativeDownload.GetInstallPath(BuiltInSanta);
 		Assert.True(Cached && File.Exists(pack));
 
@@ -127,27 +110,21 @@ public class ConfigTests : AppTest
 	[Fact]
 	public void KillSwitchShowsTheInescapableAlert()
 	{
-		Until(_ => AndroidPlugins.NativeAlert.LastAlert != null, Start(serverRoot: Root(Config("'killSwitch':true"))));
+		Start(serverRoot: Root(Config("'killSwitch':true")));
+		Assert.True(WaitFor(() => AndroidPlugins.NativeAlert.LastAlert != null));
 		Assert.Equal("KS: Gone", AndroidPlugins.NativeAlert.LastAlert);
 		Assert.Contains("refused", Run("press AppStartGUIController.StartBtnPressed"));
 		Assert.Equal(AppState.AppStart, State);
 	}
 
 	[Fact]
-	public void AlertChoiceKillSwitchBeforeMinimumVersion()
+	public void KillSwitchComesBeforeAMinimumVersionComparedNumberByNumber()
 	{
 		Assert.Equal("KS: Gone", AlertWith("'killSwitch':true,'minimumVersion':'1.9'"));
-		Assert.Equal("MV: Update", AlertWith("'minimumVersion':'1.9'"));
-		Assert.Null(AlertWith("'killSwitch':false,'minimumVersion':'1.0.0'"));
-	}
-
-	[Fact]
-	public void MinimumVersionIsComparedNumberByNumber()
-	{
 		// Against CurrentBundleVersion 1.8.1: shorter, longer, equal, empty.
-		Assert.NotNull(AlertWith("'minimumVersion':'1.9'"));
+		Assert.Equal("MV: Update", AlertWith("'minimumVersion':'1.9'"));
 		Assert.NotNull(AlertWith("'minimumVersion':'1.10'"));
-		Assert.Null(AlertWith("'minimumVersion':'1.8'"));
+		Assert.Null(AlertWith("'killSwitch':false,'minimumVersion':'1.8'"));
 		Assert.NotNull(AlertWith("'minimumVersion':'1.8.1.1'"));
 		Assert.Null(AlertWith("'minimumVersion':'1.8.1.0'"));
 		Assert.Null(AlertWith("'minimumVersion':'1.8.1'"));
@@ -172,7 +149,8 @@ public class ConfigTests : AppTest
 	public void SunsetPopupOpensEachTimeAppStartIsEntered()
 	{
 		string root = Root(Config("'sunsetMessage':true"));
-		Until(_ => Cached, Start(serverRoot: root));
+		Start(serverRoot: root);
+		Assert.True(WaitFor(() => Cached));
 		Run("press AppStartGUIController.SettingsBtnPressed", "wait 1", "back", "wait 1");
 		Assert.Equal(AppState.AppStart, State);
 		Assert.Equal("SunsetMessage", Popup);
@@ -188,11 +166,12 @@ public class ConfigTests : AppTest
 	public void AnotherLanguageReloadsTheConfigFromItsLocale()
 	{
 		string root = Root(Config(""), Config("'assetLinks':{'android-santa':'" + V2Santa + "'}"));
-		Until(_ => Cached, Start(serverRoot: root));
+		Start(serverRoot: root);
+		Assert.True(WaitFor(() => Cached));
 		Assert.NotEqual(V2Santa, SantaUrl);
-		string output = Run("press AppStartGUIController.SettingsBtnPressed", "wait 1", "press SettingsGUIController.PressedLanguage", "wait 1",
+		Run("press AppStartGUIController.SettingsBtnPressed", "wait 1", "press SettingsGUIController.PressedLanguage", "wait 1",
 			"press LanguageSelectGUIController.PressedDanish");
-		output = Until(_ => SantaUrl == V2Santa, output);
-		Assert.Contains(Fetch + "da-dk/go/18/2/android?format=json]", output);
+		Assert.True(WaitFor(() => SantaUrl == V2Santa));
+		Assert.Contains(Fetch + "da-dk/go/18/2/android?format=json]", Printed);
 	}
 }

@@ -7,11 +7,10 @@ using Xunit;
 
 public class GalleryTests : AppTest
 {
-	static MediaGallery Gallery { get { return MySingleton<GUIController>.instance.mediaGallery; } }
+	static MediaGallery Gallery { get { return Gui.mediaGallery; } }
 	static FullScreenView View { get { return Gallery.fullScreenPanel.GetComponent<FullScreenView>(); } }
-	static string Folder { get { return Path.Combine(Application.persistentDataPath, Scene.GalleryFolder); } }
 	static string DeviceGallery { get { return Path.Combine(Engine.DataFolder, "DeviceGallery"); } }
-	static string Item(string name) { return Path.Combine(Folder, name); }
+	static string Item(string name) { return Path.Combine(GalleryFolder, name); }
 
 	static byte[] Image(int w, int h, bool png)
 	{
@@ -22,14 +21,14 @@ public class GalleryTests : AppTest
 	/// <summary>A photo as TakePhoto saves it: JPEG bytes in "_ARPhoto.png", a PNG "_THUMB.png".</summary>
 	static void Photo(string stamp)
 	{
-		Directory.CreateDirectory(Folder);
+		Directory.CreateDirectory(GalleryFolder);
 		File.WriteAllBytes(Item(stamp + "_ARPhoto.png"), Image(70, 100, false));
 		File.WriteAllBytes(Item(stamp + "_ARPhoto_THUMB.png"), Image(20, 28, true));
 	}
 
 	static void Video(string stamp)
 	{
-		Directory.CreateDirectory(Folder);
+		Directory.CreateDirectory(GalleryFolder);
 		File.WriteAllBytes(Item(stamp + "_VIDEO.mp4"), new byte[] { 1, 2, 3 });
 		File.WriteAllBytes(Item(stamp + "_VIDEO_FULL.jpg"), Image(60, 80, false));
 		File.WriteAllBytes(Item(stamp + "_VIDEO_THUMB.jpg"), Image(12, 16, false));
@@ -47,12 +46,6 @@ public class GalleryTests : AppTest
 		Run("press AppStartGUIController.GalleryBtnPressed", "wait 1");
 	}
 
-	void ToARPhoto()
-	{
-		Run("press AppStartGUIController.StartBtnPressed", "press PickCameraModeGUIController.PressedARButton",
-			"press InstructionsGUIController.PressedCloseButton", "wait 1", "track minifig-poster", "wait 1");
-	}
-
 	static int Width(string path)
 	{
 		Texture2D t = new Texture2D(2, 2);
@@ -63,11 +56,11 @@ public class GalleryTests : AppTest
 	[Fact]
 	public void RecordingAVideoSavesItsFilesWithTheTimerCounting()
 	{
-		Start();
-		ToARPhoto();
+		StartAR();
+		Run("track minifig-poster", "wait 1");
 		Run("press TakePosterPhotoGUIController.ToggleToVideo", "press TakePosterPhotoGUIController.StartRecording", "wait 3");
 		Assert.True(Everyplay.IsRecording());
-		Assert.Equal("0:02", Find<ARPhotoGUIController>().videoTimer.GetComponent<UIVideoTimer>().label.text);
+		Assert.Equal("0:02", Gui.arPhotoGUIController.videoTimer.GetComponent<UIVideoTimer>().label.text);
 		Run("press TakePosterPhotoGUIController.BtnEvent_StopRecording", "wait 2");
 
 		Assert.False(Everyplay.IsRecording());
@@ -80,13 +73,11 @@ public class GalleryTests : AppTest
 		Assert.Equal(307, Width(Item(stem + "_VIDEO_THUMB.jpg")));
 	}
 
-	static T Find<T>() where T : Component { return Player.Find<T>(); }
-
 	[Fact]
 	public void RecordingGateRefusesAndStopWaitsForAThumbnail()
 	{
-		Start();
-		ToARPhoto();
+		StartAR();
+		Run("track minifig-poster", "wait 1");
 		// No free space: the error popup, nothing recorded.
 		NativeDownloadPlugin.FreeSpace = 100L * 1024 * 1024;
 		Run("press TakePosterPhotoGUIController.ToggleToVideo", "press TakePosterPhotoGUIController.StartRecording");
@@ -97,7 +88,7 @@ public class GalleryTests : AppTest
 
 		// Recording not enabled: the toggle hides and a start is refused.
 		Everyplay.HostStart(false);
-		Assert.False(Find<ARPhotoGUIController>().videoToggle.gameObject.activeSelf);
+		Assert.False(Gui.arPhotoGUIController.videoToggle.gameObject.activeSelf);
 		Assert.Contains("Recording is not enabled", Run("press TakePosterPhotoGUIController.StartRecording"));
 		Assert.False(Everyplay.IsRecording());
 
@@ -160,9 +151,6 @@ public class GalleryTests : AppTest
 		Run("press FullScreenView.ClickedGalleryButton", "wait 1");
 		Assert.False(View.gameObject.activeInHierarchy);
 		Assert.Equal(3, Gallery.mediaList.Count);
-		Run("press PhotoGalleryContent.GotClicked", "wait 1", "back", "wait 1");
-		Assert.False(View.gameObject.activeInHierarchy);
-		Assert.Equal(AppState.Gallery, State);
 	}
 
 	[Fact]
@@ -249,16 +237,13 @@ public class GalleryTests : AppTest
 	[Fact]
 	public void LeavingReturnsWhereTheGalleryCameFromOrToThePhotoScreen()
 	{
-		Start();
-		Run("press AppStartGUIController.GalleryBtnPressed", "wait 1", "press GalleryGUIController.BackBtnPressed", "wait 1");
-		Assert.Equal(AppState.AppStart, State);
-		Run("press AppStartGUIController.GalleryBtnPressed", "wait 1", "press GalleryGUIController.PhotoBtnPressed", "wait 1");
-		Assert.Equal(AppState.PickCameraMode, State);
-
-		Run("press PickCameraModeGUIController.PressedARButton", "press InstructionsGUIController.PressedCloseButton", "wait 1",
-			"press ARPhotoGUIController.GalleryBtnPressed", "wait 1", "press GalleryGUIController.PhotoBtnPressed", "wait 1");
+		StartAR();
+		Run("press ARPhotoGUIController.GalleryBtnPressed", "wait 1", "press GalleryGUIController.PhotoBtnPressed", "wait 1");
 		Assert.Equal(AppState.ARPhoto, State);
 		Run("press ARPhotoGUIController.GalleryBtnPressed", "wait 1", "press GalleryGUIController.BackBtnPressed", "wait 1");
 		Assert.Equal(AppState.ARPhoto, State);
+		Run("press ARPhotoGUIController.PressedHomeButton", "wait 1", "press AppStartGUIController.GalleryBtnPressed", "wait 1",
+			"press GalleryGUIController.BackBtnPressed", "wait 1");
+		Assert.Equal(AppState.AppStart, State);
 	}
 }

@@ -5,9 +5,6 @@ using Xunit;
 
 public class NavigationTests : AppTest
 {
-	static GUIController Gui { get { return MySingleton<GUIController>.instance; } }
-	static MasterController Master { get { return MySingleton<MasterController>.instance; } }
-
 	/// <summary>Runs each command, then lets the slide finish.</summary>
 	void Go(params string[] lines)
 	{
@@ -119,10 +116,9 @@ public class NavigationTests : AppTest
 	{
 		Start(prefs: () =>
 		{
-			string folder = Path.Combine(Application.persistentDataPath, Scene.GalleryFolder);
-			Directory.CreateDirectory(folder);
-			File.WriteAllBytes(Path.Combine(folder, "240101120000_ARPhoto.png"), new Texture2D(60, 80).EncodeToJPG(90));
-			File.WriteAllBytes(Path.Combine(folder, "240101120000_ARPhoto_THUMB.png"), new Texture2D(17, 23).EncodeToPNG());
+			Directory.CreateDirectory(GalleryFolder);
+			File.WriteAllBytes(Path.Combine(GalleryFolder, "240101120000_ARPhoto.png"), new Texture2D(60, 80).EncodeToJPG(90));
+			File.WriteAllBytes(Path.Combine(GalleryFolder, "240101120000_ARPhoto_THUMB.png"), new Texture2D(17, 23).EncodeToPNG());
 		});
 		Go("press AppStartGUIController.GalleryBtnPressed", "press PhotoGalleryContent.GotClicked");
 		Assert.True(Gui.mediaGallery.fullScreenPanel.activeInHierarchy);
@@ -167,7 +163,7 @@ public class NavigationTests : AppTest
 	public void PauseResetsCharactersAndStopsRecording()
 	{
 		// A small screen keeps the saved video's images quick to encode.
-		Start(prefs: () => { App.Settings.ScreenWidth = 384; App.Settings.ScreenHeight = 512; });
+		Start(screen: "384x512");
 		Go("press AppStartGUIController.StartBtnPressed", "press PickCameraModeGUIController.PressedARButton",
 			"press InstructionsGUIController.PressedCloseButton", "track minifig-poster");
 		ARCharacter character = Player.ActiveCharacter();

@@ -1,6 +1,5 @@
 // Jobs 21-23: Nexo's pre-scan and power selector (select, download, countdown, photo, the camera's
 // near plane), the two-part poster and TargetManager, and text recognition.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -9,33 +8,20 @@ using Xunit;
 
 public class NexoTests : AppTest
 {
-	NexoGUIController Gui { get { return MySingleton<GUIController>.instance.nexoGuiController; } }
-	ARPhotoController Nexo { get { return MySingleton<MasterController>.instance.nexoController; } }
+	static NexoGUIController NexoGui { get { return Gui.nexoGuiController; } }
+	static ARPhotoController Nexo { get { return Master.nexoController; } }
 
 	SelectableNexoPower Page(string power)
 	{
-		return Gui.Scroller.GetComponentsInChildren<SelectableNexoPower>(true).Single(p => p.Name == power);
+		return NexoGui.Scroller.GetComponentsInChildren<SelectableNexoPower>(true).Single(p => p.Name == power);
 	}
 
 	/// <summary>Nexo with the first-run instructions already seen, the shield in view.</summary>
 	void EnterNexoAndTrackShield()
 	{
-		Start(prefs: () => PlayerPrefs.SetInt("hasSeenARInstructionsBefore", 1));
+		Start(prefs: SeenInstructions);
 		Run("press AppStartGUIController.StartNexoBtnPressed", "press NexoPreScanGUIController.PressedNexoButton", "wait 1", "track nexo-shield");
 		Assert.Equal(AppState.Nexo, State);
-	}
-
-	[Fact]
-	public void PreScanLeadsToNexoWithTheCloseNearPlane()
-	{
-		Start(prefs: () => PlayerPrefs.SetInt("hasSeenARInstructionsBefore", 1));
-		Run("press AppStartGUIController.StartNexoBtnPressed", "wait 1");
-		Assert.Equal(AppState.NexoPreScan, State);
-		Run("press NexoPreScanGUIController.PressedNexoButton", "wait 1");
-		Assert.Equal(AppState.Nexo, State);
-		Assert.Equal(0.1f, Camera.main.nearClipPlane);
-		// The depth row follows the near plane: -2fn/(f-n) with n 0.1, f 1000.
-		Assert.Equal(-0.2f, Camera.main.projectionMatrix[2, 3], 3);
 	}
 
 	[Fact]
@@ -55,8 +41,13 @@ public class NexoTests : AppTest
 		Assert.Equal(near, Camera.main.nearClipPlane);
 		Assert.Equal(-2f * 1000f * near / (1000f - near), Camera.main.projectionMatrix[2, 3], 3);
 
-		Run("press AppStartGUIController.StartNexoBtnPressed", "press NexoPreScanGUIController.PressedNexoButton", "wait 1");
+		Run("press AppStartGUIController.StartNexoBtnPressed", "wait 1");
+		Assert.Equal(AppState.NexoPreScan, State);
+		Run("press NexoPreScanGUIController.PressedNexoButton", "wait 1");
+		Assert.Equal(AppState.Nexo, State);
 		Assert.Equal(0.1f, Camera.main.nearClipPlane);
+		// The depth row follows the near plane: -2fn/(f-n) with n 0.1, f 1000.
+		Assert.Equal(-0.2f, Camera.main.projectionMatrix[2, 3], 3);
 		Run("back", "wait 1");
 		Assert.NotEqual(AppState.Nexo, State);
 		Assert.Equal(near, Camera.main.nearClipPlane);
@@ -67,17 +58,17 @@ public class NexoTests : AppTest
 	{
 		EnterNexoAndTrackShield();
 		NexoController nexo = (NexoController)Nexo;
-		List<SelectableNexoPower> pages = Gui.Scroller.GetComponentsInChildren<SelectableNexoPower>(true).OrderBy(p => p.transform.localPosition.x).ToList();
+		List<SelectableNexoPower> pages = NexoGui.Scroller.GetComponentsInChildren<SelectableNexoPower>(true).OrderBy(p => p.transform.localPosition.x).ToList();
 		Assert.Equal(nexo.NexoPowers.Select(d => d.Name), pages.Select(p => p.Name));
 		for (int i = 0; i < pages.Count; i++)
 		{
-			Assert.Equal(i * Gui.Scroller.pageSize, pages[i].transform.localPosition.x);
+			Assert.Equal(i * NexoGui.Scroller.pageSize, pages[i].transform.localPosition.x);
 			Assert.Same(nexo.NexoPowers[i].PowerHolder.GetComponent<ARCharacter>(), pages[i].Holder);
 		}
-		float end = pages.Count * Gui.Scroller.pageSize;
-		Assert.True(Gui.DownloadAllView.gameObject.activeInHierarchy);
-		Assert.Equal(end, Gui.DownloadAllView.transform.localPosition.x);
-		Assert.Equal(new Vector2(-end, 0f), Gui.Scroller.xRange);
+		float end = pages.Count * NexoGui.Scroller.pageSize;
+		Assert.True(NexoGui.DownloadAllView.gameObject.activeInHierarchy);
+		Assert.Equal(end, NexoGui.DownloadAllView.transform.localPosition.x);
+		Assert.Equal(new Vector2(-end, 0f), NexoGui.Scroller.xRange);
 
 		// A power bundled with the app: downloaded, no download view or download; only the others
 		// are in the download-all list.
@@ -88,32 +79,32 @@ public class NexoTests : AppTest
 		List<SelectableNexoPower> served = pages.Where(p => p != bundled).ToList();
 		Assert.All(served, p => Assert.False(p.IsDownloaded));
 		Assert.All(served, p => Assert.True(p.DownloadView.downloadButton.activeInHierarchy));
-		Assert.Equal(served.Select(p => p.GetComponent<ARAssetDownload>()), Gui.DownloadAllView.downloadables);
-		Assert.True(Gui.DownloadAllView.downloadAllButton.activeInHierarchy);
+		Assert.Equal(served.Select(p => p.GetComponent<ARAssetDownload>()), NexoGui.DownloadAllView.downloadables);
+		Assert.True(NexoGui.DownloadAllView.downloadAllButton.activeInHierarchy);
 	}
 
 	[Fact]
 	public void ShieldOpensTheSelectorAndADownloadedPowerCountsDownPlaysAndIsPhotographed()
 	{
-		Start(prefs: () => PlayerPrefs.SetInt("hasSeenARInstructionsBefore", 1));
+		Start(prefs: SeenInstructions);
 		Run("press AppStartGUIController.StartNexoBtnPressed", "press NexoPreScanGUIController.PressedNexoButton", "wait 1");
-		Assert.False(Gui.PowerSelectAnimator.GetBool("ShowCharacterSelect"));
+		Assert.False(NexoGui.PowerSelectAnimator.GetBool("ShowCharacterSelect"));
 		Run("track nexo-shield");
-		Assert.True(Gui.PowerSelectAnimator.GetBool("ShowCharacterSelect"));
+		Assert.True(NexoGui.PowerSelectAnimator.GetBool("ShowCharacterSelect"));
 
 		// Three pages on: the power bundled with the app.
 		Run("drag ScrollView -400", "wait 0.5", "drag ScrollView -400", "wait 0.5", "drag ScrollView -400", "wait 0.5");
-		Assert.Equal(Page("Sword Tornado").transform, Gui.Scroller.selected);
+		Assert.Equal(Page("Sword Tornado").transform, NexoGui.Scroller.selected);
 		Run("press NexoGUIController.SelectPower", "wait 1");
 		ARCharacter power = Page("Sword Tornado").Holder;
 		Assert.Same(power, Nexo.selectedCharacter);
-		Assert.False(Gui.PowerSelectAnimator.GetBool("ShowCharacterSelect"));
+		Assert.False(NexoGui.PowerSelectAnimator.GetBool("ShowCharacterSelect"));
 		Assert.NotNull(power.animController);
 
 		Run("press NexoGUIController.PlayButtonPressed", "wait 1");
 		Assert.False(power.animator.GetBool("StartPoses"));
 		Run("wait 4");
-		Assert.Equal("0", Gui.countdownTimer.GetComponent<UITimer>().label.text);
+		Assert.Equal("0", NexoGui.countdownTimer.GetComponent<UITimer>().label.text);
 		Assert.True(power.animator.GetBool("StartPoses"));
 
 		Run("press NexoGUIController.TakePhoto", "wait 1");
@@ -128,7 +119,7 @@ public class NexoTests : AppTest
 	{
 		EnterNexoAndTrackShield();
 		SelectableNexoPower arrow = Page("Arrow Strike");
-		Assert.Equal(arrow.transform, Gui.Scroller.selected);
+		Assert.Equal(arrow.transform, NexoGui.Scroller.selected);
 		Assert.Contains("refused", Run("press NexoGUIController.SelectPower"));
 		Assert.Null(Nexo.selectedCharacter);
 
@@ -153,10 +144,10 @@ public class NexoTests : AppTest
 	public void DownloadAllFetchesEveryPowerNotDownloaded()
 	{
 		EnterNexoAndTrackShield();
-		ARAssetDownload[] downloads = Gui.DownloadAllView.downloadables;
+		ARAssetDownload[] downloads = NexoGui.DownloadAllView.downloadables;
 		Run("press DownloadAllView.PressedDownloadAll");
 		Assert.True(WaitFor(() => downloads.All(d => d.downloadStatus == NativeDownload.Status.Downloaded)));
-		Assert.False(Gui.DownloadAllView.downloadAllButton.activeInHierarchy);
+		Assert.False(NexoGui.DownloadAllView.downloadAllButton.activeInHierarchy);
 		Assert.All(downloads, d => Assert.True(d.view.installButton.activeInHierarchy));
 	}
 
@@ -212,28 +203,9 @@ public class NexoTests : AppTest
 	public void TextRecognitionLogsARecognisedPowerName()
 	{
 		Start();
-		TextRecoBehaviour reco = Player.Find<TextRecoBehaviour>();
-		TextEventHandler handler = reco.GetComponent<TextEventHandler>();
-		List<string> logs = new List<string>();
-		Action<string, LogType> log = (text, type) => logs.Add(text);
-		Engine.Log += log;
-		try
-		{
-			Func<string, int> read = word =>
-			{
-				logs.Clear();
-				reco.ReportWordDetected(new WordResult(new Word(word), new OrientedBoundingBox(Vector2.zero, Vector2.one)));
-				return logs.Count(l => l.StartsWith("VISA"));
-			};
-			Assert.Equal(1, read("ORVIK"));
-			Assert.Equal(0, read("orvik"));
-			Assert.Equal(0, read("LEGO"));
-			handler.isPlayingIntro = true;
-			Assert.Equal(0, read("ORVIK"));
-		}
-		finally
-		{
-			Engine.Log -= log;
-		}
+		Assert.Contains("VISA", Run("word ORVIK"));
+		Assert.DoesNotContain("VISA", Run("word orvik", "word LEGO", "lose-word ORVIK"));
+		Player.Find<TextEventHandler>().isPlayingIntro = true;
+		Assert.DoesNotContain("VISA", Run("word ORVIK"));
 	}
 }

@@ -7,23 +7,15 @@ public class PackTests : AppTest
 	const string SantaUrl = "https://config.example/packs/santa.xz";
 	const string Pack = "DownloadSanta:ARAssetDownload.";
 
-	PickCameraModeGUIController Pick { get { return MySingleton<GUIController>.instance.pickCameraModeGUIController; } }
+	PickCameraModeGUIController Pick { get { return Gui.pickCameraModeGUIController; } }
 	DownloadView View { get { return Pick.DownloadSanta.view; } }
 	NativeDownload.Status Status { get { return NativeDownload.GetStatus(SantaUrl); } }
 	ARAssetLoader SantaLoader { get { return Player.Find<ARAssetLoader>("santa"); } }
 
-	void StartSanta(bool online = true)
+	void StartSanta()
 	{
-		Start(online: online, prefs: () => PlayerPrefs.SetInt("hasSeenARInstructionsBefore", 1));
+		Start(prefs: SeenInstructions);
 		Run("press AppStartGUIController.StartSantaBtnPressed");
-	}
-
-	void InstallSanta()
-	{
-		Run("press " + Pack + "PressedDownload");
-		Assert.True(WaitFor(() => View.installButton.activeSelf));
-		Run("press " + Pack + "PressedInstall");
-		Assert.True(WaitFor(() => Status == NativeDownload.Status.Installed && !Pick.DownloadSanta.gameObject.activeSelf));
 	}
 
 	[Fact]
@@ -85,14 +77,14 @@ public class PackTests : AppTest
 	[Fact]
 	public void StartDownloadChecksReachabilityThenSpace()
 	{
-		StartSanta(online: false);
+		StartSanta();
+		Run("network off");
 		NativeDownloadPlugin.FreeSpace = 0;
 		Run("press " + Pack + "PressedDownload", "wait 2");
 		Assert.Equal("NoInternetError", Popup);
 		Assert.Equal(NativeDownload.Status.None, Status);
 
-		Run("press PopupGUIController.PressedClose", "wait 1");
-		Engine.InternetReachable = true;
+		Run("press PopupGUIController.PressedClose", "wait 1", "network on");
 		Run("press " + Pack + "PressedDownload", "wait 2");
 		Assert.Equal("MemoryFullError", Popup);
 		Assert.Equal(NativeDownload.Status.None, Status);
@@ -127,7 +119,7 @@ public class PackTests : AppTest
 	public void TrackingAnInstalledPacksPosterLoadsItAndLeavingUnloadsIt()
 	{
 		StartSanta();
-		InstallSanta();
+		Install("DownloadSanta");
 		ARAssetLoader loader = SantaLoader;
 		Run("press PickCameraModeGUIController.PressedARButton", "wait 1", "track santa-poster");
 		Assert.True(WaitFor(() => loader.IsLoaded()));
@@ -153,7 +145,7 @@ public class PackTests : AppTest
 		StartSanta();
 		Assert.True(Player.Find<ARAssetLoader>("santa-2016").IsOnDisk());
 		Assert.False(SantaLoader.IsOnDisk());
-		InstallSanta();
+		Install("DownloadSanta");
 		Assert.True(SantaLoader.IsOnDisk());
 		File.Delete(NativeDownload.GetInstallPath(SantaUrl));
 		Assert.False(SantaLoader.IsOnDisk());
@@ -165,13 +157,13 @@ public class PackTests : AppTest
 	public void DeleteDownloadsRemovesFilesAndStatesAndHidesTheButton()
 	{
 		StartSanta();
-		InstallSanta();
+		Install("DownloadSanta");
 		string extra = "https://config.example/packs/minifig-extra.xz";
 		Run("press page-friends:ARAssetDownload.PressedDownload");
 		Assert.True(WaitFor(() => NativeDownload.GetStatus(extra) == NativeDownload.Status.Downloaded));
 		Assert.NotEmpty(Directory.GetFiles(Path.Combine(Data, "downloads"), "*.xz"));
 		Run("back", "wait 1", "press AppStartGUIController.SettingsBtnPressed", "wait 1");
-		SettingsGUIController settings = MySingleton<GUIController>.instance.settingsGUIController;
+		SettingsGUIController settings = Gui.settingsGUIController;
 		Assert.True(settings.DeleteDownloadsButton.activeInHierarchy);
 
 		Run("press SettingsGUIController.PressedDeleteDownloads", "wait 1");

@@ -1,4 +1,5 @@
-// Jobs 33-38: catalog, instructions, settings, language, terms and credits, rating; and the rules they rest on.
+// Jobs 33-38: catalog, instructions (and 11, their first run), settings, language, terms and credits,
+// rating; and the rules they rest on.
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -7,8 +8,6 @@ using Xunit;
 
 public class ScreenTests : AppTest
 {
-	static GUIController Gui { get { return MySingleton<GUIController>.instance; } }
-
 	static void AssertPage(CatalogGUIController screen, int index)
 	{
 		Assert.Equal(index, screen.currentIndex);
@@ -75,12 +74,13 @@ public class ScreenTests : AppTest
 	}
 
 	[Fact]
-	public void FirstArVisitShowsPosterInstructionsWithSpecialCloseAtLastPage()
+	public void FirstArVisitShowsPosterInstructionsOnceWithSpecialCloseAtLastPage()
 	{
 		Start();
 		Run("press AppStartGUIController.StartBtnPressed", "wait 1", "press PickCameraModeGUIController.PressedARButton", "wait 1");
 		InstructionsGUIController instructions = Gui.instructionsGUIController;
 		Assert.Equal(AppState.Instructions, State);
+		Assert.Equal(1, PlayerPrefs.GetInt("hasSeenARInstructionsBefore"));
 		AssertPagesShown(instructions, 0, 3);
 		Assert.False(instructions.closeButton.activeSelf);
 		Assert.False(instructions.specialCloseButton.activeSelf);
@@ -93,6 +93,10 @@ public class ScreenTests : AppTest
 
 		Run("press InstructionsGUIController.PressedCloseButton", "wait 1");
 		Assert.Equal(AppState.ARPhoto, State);
+		// The flag also covers make a wish.
+		Run("press ARPhotoGUIController.PressedHomeButton", "wait 1", "press AppStartGUIController.StartSantaBtnPressed", "wait 1",
+			"press PickCameraModeGUIController.PressedARButton", "wait 1");
+		Assert.Equal(AppState.MakeAWish, State);
 	}
 
 	[Fact]
@@ -110,6 +114,7 @@ public class ScreenTests : AppTest
 		// Non-AR first visit: the static page, no arrows nor drag, the special close button at once.
 		Run("press AppStartGUIController.StartBtnPressed", "wait 1", "press PickCameraModeGUIController.PressedNonARButton", "wait 1");
 		Assert.Equal(AppState.Instructions, State);
+		Assert.Equal(1, PlayerPrefs.GetInt("hasSeenNonARInstructionsBefore"));
 		Assert.True(instructions.nonARInstructions.activeSelf);
 		Assert.False(instructions.movingHolder.gameObject.activeSelf);
 		Assert.False(instructions.leftButton.activeSelf || instructions.rightButton.activeSelf);
@@ -123,6 +128,9 @@ public class ScreenTests : AppTest
 		Assert.False(instructions.specialCloseButton.activeSelf);
 		Run("press InstructionsGUIController.PressedCloseButton", "wait 1", "back", "wait 1");
 		Assert.Equal(AppState.AppStart, State);
+		Run("press AppStartGUIController.StartBtnPressed", "wait 1", "press PickCameraModeGUIController.PressedNonARButton", "wait 1");
+		Assert.Equal(AppState.NonARPhoto, State);
+		Run("press NonARPhotoGUIController.PressedHomeButton", "wait 1");
 
 		Run("press AppStartGUIController.StartNexoBtnPressed", "wait 1", "press NexoPreScanGUIController.PressedNexoButton", "wait 1");
 		Assert.Equal(AppState.Instructions, State);

@@ -6,11 +6,11 @@ public class StartTests : AppTest
 	[Fact]
 	public void StartShowsAppStartWithItsScreen()
 	{
-		string output = Start();
+		Start();
 		Assert.Equal(AppState.AppStart, State);
-		Assert.True(MySingleton<GUIController>.instance.appStartGUIController.holder.activeInHierarchy);
+		Assert.True(Gui.appStartGUIController.holder.activeInHierarchy);
 		// Shown with no transition: the transition holder is off, so the back key works at once.
-		Assert.False(MySingleton<GUIController>.instance.transitionHolder.activeInHierarchy);
+		Assert.False(Gui.transitionHolder.activeInHierarchy);
 		Assert.Contains("state=AppStart", Run("state"));
 		Assert.NotNull(Service<LegoConfigService>.I.configData);
 	}
