@@ -291,6 +291,8 @@ public static class NativeDownloadPlugin
 							if (total > 0 && !Set(download, Downloading, (float)done / total))
 								return;
 						}
+						if (done < total)
+							throw new IOException("the connection closed after " + done + " of " + total + " bytes");
 					}
 				}
 				Set(download, Downloaded, 1f);
