@@ -26,7 +26,7 @@ public class PackTests : AppTest
 		Assert.True(View.downloadButton.activeSelf);
 		Assert.False(Pick.ScanNowButton.gameObject.activeSelf);
 
-		App.Server.Delay = 500;
+		App.Server.Delay = 2000;
 		Run("press " + Pack + "PressedDownload");
 		Assert.True(WaitFor(() => View.progressHolder.activeSelf));
 		Assert.True(Status == NativeDownload.Status.Queued || Status == NativeDownload.Status.Downloading);
@@ -52,7 +52,7 @@ public class PackTests : AppTest
 	public void CancelStopsOnlyATransferAndRestartStartsAgain()
 	{
 		StartSanta();
-		App.Server.Delay = 1000;
+		App.Server.Delay = 2000;
 		Run("press " + Pack + "PressedDownload");
 		Assert.True(WaitFor(() => Status == NativeDownload.Status.Downloading));
 		Run("press " + Pack + "PressedCancel");
@@ -60,7 +60,7 @@ public class PackTests : AppTest
 		Assert.True(View.restartButton.activeSelf);
 		Assert.False(View.downloadButton.activeSelf || View.progressHolder.activeSelf);
 		// The cancelled transfer does not come back when the server answers.
-		System.Threading.Thread.Sleep(1200);
+		System.Threading.Thread.Sleep(2200);
 		Run("wait 1");
 		Assert.Equal(NativeDownload.Status.None, Status);
 		Assert.Equal("none", Popup);
