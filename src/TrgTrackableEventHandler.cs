@@ -2,8 +2,9 @@ using UnityEngine;
 using Vuforia;
 
 /// <summary>
-/// One poster target. It hears the TrackableBehaviour on its own GameObject and, while enabled,
-/// reports found / lost through TrgTrackableEventDispatcher.
+/// One poster target. It hears the TrackableBehaviour on its own GameObject and reports found / lost
+/// through TrgTrackableEventDispatcher, also while disabled: a stopped section's poster can then be
+/// shown as a wrong poster by the section in control.
 /// </summary>
 public class TrgTrackableEventHandler : MonoBehaviour, ITrackableEventHandler
 {
@@ -16,7 +17,8 @@ public class TrgTrackableEventHandler : MonoBehaviour, ITrackableEventHandler
 
 	public bool isTracking;
 
-	void Start()
+	// Awake, not Start: a handler disabled before its first frame must still hear its poster.
+	void Awake()
 	{
 		// A handler without a trackable of its own (a multi-target manager) hears nothing here.
 		TrackableBehaviour trackable = GetComponent<TrackableBehaviour>();
@@ -70,17 +72,12 @@ public class TrgTrackableEventHandler : MonoBehaviour, ITrackableEventHandler
 
 	protected virtual void OnTrackingFound()
 	{
-		// Disabled handlers ignore tracking events entirely.
-		if (!enabled) return;
-
 		isTracking = true;
 		TrgTrackableEventDispatcher.OnTrackingFound(this);
 	}
 
 	protected virtual void OnTrackingLost()
 	{
-		if (!enabled) return;
-
 		isTracking = false;
 		TrgTrackableEventDispatcher.OnTrackingLost(this);
 	}

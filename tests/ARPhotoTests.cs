@@ -103,6 +103,16 @@ public class ARPhotoTests : AppTest
 		Assert.Equal("Nexo shield", popups.Prompts[2].Title.text);
 		Run("lose nexo-shield");
 		Assert.Equal("none", Popup);
+		// The posters of a stopped section still report: the minifig section was stopped on leaving it.
+		Run("track minifig-poster");
+		Assert.Equal("WrongPosterSanta", Popup);
+		Assert.Equal("Minifigure poster", popups.Prompts[0].Title.text);
+		Run("lose minifig-poster");
+		Assert.Equal("none", Popup);
+
+		Leave("ARPhotoGUIController");
+		Run(Home, "wait 1", AR, "wait 1", "track santa-poster");
+		Assert.Equal("WrongPosterMinifig", Popup);
 	}
 
 	[Fact]
