@@ -188,9 +188,9 @@ public class Player : IDisposable
 			bool frames = true;
 			try
 			{
-				if (AndroidPlugins.NativeAlert.Blocking && command is "press" or "back" or "drag" or "hold")
+				if (command is "back" or "drag" or "hold")
 				{
-					throw new CommandException("refused: the app is behind the native alert (" + AndroidPlugins.NativeAlert.LastAlert + ")");
+					RefuseBehindAlert();
 				}
 				switch (command)
 				{
@@ -289,20 +289,16 @@ public class Player : IDisposable
 			throw new CommandException(className + " has no public method " + methodName +
 				(arg != null ? " taking one argument" : " callable without an argument"));
 		}
-		// A screen's buttons are tapped only while it shows, and only the popup's while one is open.
-		GUIModuleBaseController screen = component as GUIModuleBaseController;
-		if (screen != null && screen.holder != null && !screen.holder.activeInHierarchy)
+		// The device's callbacks (native messages to these objects) are not taps.
+		if (!(component is MasterController || component is AudioFocusCallback))
 		{
-			throw new CommandException("refused: " + className + " is not showing");
-		}
-		if (OpenPopup() != "none" && component.GetComponentInParent<PopupGUIController>() == null)
-		{
-			throw new CommandException("refused: the " + OpenPopup() + " popup is open");
-		}
-		List<GameObject> buttons = Scene.Buttons.Where(b => b.Value.Key == component && b.Value.Value == method.Name).Select(b => b.Key).ToList();
-		if (buttons.Count > 0 && !buttons.Any(b => b != null && b.activeInHierarchy && (b.GetComponent<UIButton>() == null || b.GetComponent<UIButton>().isEnabled)))
-		{
-			throw new CommandException("refused: the button of " + className + "." + methodName + " is hidden or disabled");
+			RefuseBehindAlert();
+			RefuseHiddenTap(component, className);
+			List<GameObject> buttons = SceneComponents(typeof(ClickHandler)).Cast<ClickHandler>().Where(h => h.target == component && h.method == method.Name).Select(h => h.gameObject).ToList();
+			if (buttons.Count > 0 && !buttons.Any(b => b.activeInHierarchy && (b.GetComponent<UIButton>() == null || b.GetComponent<UIButton>().isEnabled)))
+			{
+				throw new CommandException("refused: the button of " + className + "." + methodName + " is hidden or disabled");
+			}
 		}
 		object[] args = Arguments(method, arg);
 		Console.WriteLine("> " + component.gameObject.name + ":" + component.GetType().Name + "." + method.Name + (arg != null ? "(" + arg + ")" : "()"));
@@ -310,6 +306,28 @@ public class Player : IDisposable
 		if (result is IEnumerator routine && component is MonoBehaviour behaviour)
 		{
 			behaviour.StartCoroutine(routine);
+		}
+	}
+
+	static void RefuseBehindAlert()
+	{
+		if (AndroidPlugins.NativeAlert.Blocking)
+		{
+			throw new CommandException("refused: the app is behind the native alert (" + AndroidPlugins.NativeAlert.LastAlert + ")");
+		}
+	}
+
+	/// <summary>A tap reaches only what shows (a screen's holder, another object itself), and only the popup while one is open.</summary>
+	static void RefuseHiddenTap(Component component, string className)
+	{
+		GUIModuleBaseController screen = component as GUIModuleBaseController;
+		if (screen != null && screen.holder != null ? !screen.holder.activeInHierarchy : !component.gameObject.activeInHierarchy)
+		{
+			throw new CommandException("refused: " + className + " is not showing");
+		}
+		if (OpenPopup() != "none" && component.GetComponentInParent<PopupGUIController>() == null)
+		{
+			throw new CommandException("refused: the " + OpenPopup() + " popup is open");
 		}
 	}
 
@@ -326,6 +344,10 @@ public class Player : IDisposable
 		if (character == null)
 		{
 			throw new CommandException("no active character (track a poster in an AR state first)");
+		}
+		if (character.loader != null && !character.loader.IsLoaded())
+		{
+			throw new CommandException("refused: " + character.name + "'s pack is not loaded (it has no animator to fire the event)");
 		}
 		GameObject animated = AnimatorObject(character);
 		bool received = false;
@@ -376,6 +398,7 @@ public class Player : IDisposable
 		string[] parts = SplitLast(rest, "hold <[object:]Class> <seconds>");
 		float seconds = ParseFloat(parts[1], "hold <[object:]Class> <seconds>");
 		Component component = FindComponent(parts[0]);
+		RefuseHiddenTap(component, parts[0]);
 		component.gameObject.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 		Wait(seconds);
 		component.gameObject.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);

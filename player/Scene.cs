@@ -19,13 +19,12 @@ public static class Scene
 	/// <summary>The inactive root of the prefabs (gallery items, power page, pack placeholders).</summary>
 	public static GameObject Prefabs { get; private set; }
 
-	/// <summary>The buttons wired to a script's method: a press of that method is a tap on one of them.</summary>
-	public static readonly List<KeyValuePair<GameObject, KeyValuePair<Component, string>>> Buttons = new List<KeyValuePair<GameObject, KeyValuePair<Component, string>>>();
-
-	/// <summary>Wires button to target's method (a button of that method, as the scene file's click handler).</summary>
+	/// <summary>Wires button to target's method (a button of that method, as the scene file's click handler; cloned with a prefab).</summary>
 	public static void Wire(GameObject button, Component target, string method)
 	{
-		Buttons.Add(new KeyValuePair<GameObject, KeyValuePair<Component, string>>(button, new KeyValuePair<Component, string>(target, method)));
+		ClickHandler handler = button.AddComponent<ClickHandler>();
+		handler.target = target;
+		handler.method = method;
 	}
 
 	/// <summary>The name of the gallery folder under persistentDataPath.</summary>
@@ -39,7 +38,6 @@ public static class Scene
 	/// </summary>
 	public static void Build()
 	{
-		Buttons.Clear();
 		Prefabs = new GameObject("Prefabs");
 		Prefabs.SetActive(false);
 		Root = new GameObject("Scene");
@@ -219,10 +217,13 @@ public static class Scene
 		screen.ScanNowButton = Button("ScanNowButton", screen.holder).transform;
 		screen.DownloadSanta = Make("DownloadSanta", screen.holder, typeof(ARAssetDownload)).GetComponent<ARAssetDownload>();
 		screen.DownloadSanta.view = BuildDownloadView(screen.DownloadSanta.gameObject);
+		Wire(screen.NotInStoreButton, screen, "PressedNonARButton");
+		Wire(screen.ScanNowButton.gameObject, screen, "PressedARButton");
 		return screen;
 	}
 
-	static DownloadView BuildDownloadView(GameObject parent)
+	/// <summary>A pack's download view on the object of its ARAssetDownload; its buttons forward to that download.</summary>
+	public static DownloadView BuildDownloadView(GameObject parent)
 	{
 		DownloadView view = Add<DownloadView>("DownloadView", parent);
 		view.downloadButton = Button("downloadButton", view.gameObject);
@@ -232,6 +233,12 @@ public static class Scene
 		view.progressHolder = Make("progressHolder", view.gameObject);
 		view.progressLabel = Add<UILabel>("progressLabel", view.progressHolder);
 		view.installingHolder = Make("installingHolder", view.gameObject);
+		foreach (KeyValuePair<GameObject, string> button in new Dictionary<GameObject, string> { { view.downloadButton, "PressedDownload" },
+			{ view.restartButton, "PressedRestart" }, { view.cancelButton, "PressedCancel" }, { view.installButton, "PressedInstall" } })
+		{
+			Wire(button.Key, view, button.Value);
+			Wire(button.Key, parent.GetComponent<ARAssetDownload>(), button.Value);
+		}
 		return view;
 	}
 
@@ -240,6 +247,7 @@ public static class Scene
 	{
 		screen.flash = MakeInactive("Flash", screen.holder, typeof(UITexture), typeof(FlashEffect)).GetComponent<FlashEffect>();
 		screen.cameraButton = Button("CameraButton", screen.holder);
+		Wire(screen.cameraButton, screen, "TakePhoto");
 		screen.hideableScreenOverlays = new[] { screen.header, screen.footer };
 		screen.hideableARobjects = new GameObject[0];
 		UITimer countdown = Make("CountdownTimer", screen.holder, typeof(Animator), typeof(UITimer)).GetComponent<UITimer>();
@@ -263,17 +271,25 @@ public static class Scene
 		toggle.cameraOnButton = Button("cameraOn", toggle.gameObject).transform;
 		toggle.videoOnButton = Button("videoOn", toggle.gameObject).transform;
 		toggle.bothOff = Make("bothOff", toggle.gameObject, typeof(UISprite)).transform;
+		Wire(toggle.cameraOnButton.gameObject, screen, "ToggleToVideo");
+		Wire(toggle.videoOnButton.gameObject, screen, "ToggleToCamera");
 		screen.videoToggle = toggle;
 		screen.PauseButton = Button("PauseButton", holder);
+		Wire(screen.PauseButton, screen, "PressedPause");
 		screen.PlayButton = Button("PlayButton", holder);
+		Wire(screen.PlayButton, screen, "PressedPlay");
 
 		ScanningOutlineController outline = screen.gameObject.AddComponent<ScanningOutlineController>();
 		outline.scannerPanelAnimator = Make("ScannerPanel", holder, typeof(Animator)).GetComponent<Animator>();
 		outline.standPromptAnimators = new[] { Make("StandPrompt", holder, typeof(Animator)).GetComponent<Animator>() };
-		outline.photoButton = Button("PhotoButton", holder);
+		// The centre photo button is the screen's camera button (pulsed once it has scaled in).
+		outline.photoButton = screen.cameraButton;
 		outline.recordButton = Button("RecordButton", holder);
+		Wire(outline.recordButton, screen, "StartRecording");
 		outline.stopRecordButton = Button("StopRecordButton", holder);
+		Wire(outline.stopRecordButton, screen, "BtnEvent_StopRecording");
 		outline.playButton = Button("PlayCenterButton", holder);
+		Wire(outline.playButton, screen, "PlayButtonPressed");
 		outline.selectButton = Button("SelectButton", holder);
 		ButtonCrossFade fade = outline.selectButton.AddComponent<ButtonCrossFade>();
 		fade.enabledLook = Make("enabledLook", outline.selectButton);
@@ -295,6 +311,7 @@ public static class Scene
 		screen.TexturePool = screen.Scroller.GetComponent<Texture2DPool>();
 		DownloadAllView all = MakeInactive("DownloadAllView", screen.Scroller.gameObject, typeof(DownloadAllView)).GetComponent<DownloadAllView>();
 		all.downloadAllButton = Button("downloadAllButton", all.gameObject);
+		Wire(all.downloadAllButton, all, "PressedDownloadAll");
 		all.progressHolder = Make("progressHolder", all.gameObject);
 		all.progressLabel = Add<UILabel>("progressLabel", all.progressHolder);
 		all.background = Add<UISprite>("background", all.gameObject);
@@ -305,6 +322,7 @@ public static class Scene
 		power.DownloadView = BuildDownloadView(page);
 		page.GetComponent<ARAssetDownload>().view = power.DownloadView;
 		page.GetComponent<ARAssetDownload>().asset = power;
+		Wire(power.DownloadView.downloadButton, power, "PressedDownload");
 		Add<UITexture>("icon", page);
 		screen.PowerPrefab = page;
 	}
@@ -339,7 +357,9 @@ public static class Scene
 		screen.movingHolder = Make("movingHolder", screen.holder).transform;
 		screen.allCatalogPages = Pages(screen.movingHolder, 5, "CatalogPage");
 		screen.leftButton = Button("LeftButton", screen.holder);
+		Wire(screen.leftButton, screen, "PressedLeft");
 		screen.rightButton = Button("RightButton", screen.holder);
+		Wire(screen.rightButton, screen, "PressedRight");
 		return screen;
 	}
 
@@ -358,9 +378,13 @@ public static class Scene
 		};
 		screen.nonARInstructions = Make("NonARInstructions", screen.holder, typeof(UITexture));
 		screen.leftButton = Button("LeftButton", screen.holder);
+		Wire(screen.leftButton, screen, "PressedLeft");
 		screen.rightButton = Button("RightButton", screen.holder);
+		Wire(screen.rightButton, screen, "PressedRight");
 		screen.closeButton = Button("CloseButton", screen.holder);
+		Wire(screen.closeButton, screen, "PressedCloseButton");
 		screen.specialCloseButton = Button("SpecialCloseButton", screen.holder);
+		Wire(screen.specialCloseButton, screen, "PressedCloseButton");
 		return screen;
 	}
 
@@ -371,10 +395,13 @@ public static class Scene
 		screen.LowerButtonGroup = Make("LowerButtonGroup", screen.holder);
 		screen.onButton = Button("SoundOnButton", screen.UpperButtonGroup).GetComponent<UIButton>();
 		screen.offButton = Button("SoundOffButton", screen.UpperButtonGroup).GetComponent<UIButton>();
+		Wire(screen.onButton.gameObject, screen, "PressedSoundOn");
+		Wire(screen.offButton.gameObject, screen, "PressedSoundOff");
 		screen.onToggle = Add<UISprite>("SoundOnToggle", screen.UpperButtonGroup);
 		screen.offToggle = Add<UISprite>("SoundOffToggle", screen.UpperButtonGroup);
 		screen.DeleteDownloadsButton = Button("DeleteDownloadsButton", screen.holder);
 		screen.DeleteDownloadsButton.SetActive(false);
+		Wire(screen.DeleteDownloadsButton, screen, "PressedDeleteDownloads");
 		Make("AppRatingButton", screen.holder, typeof(UISprite), typeof(AppRatingButton));
 		return screen;
 	}
@@ -393,6 +420,7 @@ public static class Scene
 			LanguageButton button = Make(language + "Button", screen.holder, typeof(UIButton), typeof(UILabel), typeof(LanguageButton)).GetComponent<LanguageButton>();
 			button.selectedIndicator = Make("selected", button.gameObject, typeof(UISprite));
 			SetField(screen, language + "Button", button);
+			Wire(button.gameObject, screen, "Pressed" + char.ToUpperInvariant(language[0]) + language.Substring(1));
 		}
 		return screen;
 	}
@@ -401,6 +429,7 @@ public static class Scene
 	{
 		PopupGUIController popups = MakeScreen<PopupGUIController>("PopupGUI");
 		popups.closeButton = Button("CloseButton", popups.holder);
+		Wire(popups.closeButton, popups, "PressedClose");
 		foreach (string field in new[] { "save", "saveError", "cameraError", "galleryFullError", "deletePhoto", "rateApp",
 			"sunsetMessage", "memoryFullError", "noInternetError", "downloadInterrupted", "unsupportedDevice", "recordingError",
 			"wrongPosterNexo", "wrongPosterMinifig", "wrongPosterSanta" })
@@ -446,6 +475,11 @@ public static class Scene
 		{
 			SetField(gallery, field, Button(field, gallery.galleryPanel));
 		}
+		// The "on" looks are the live batch buttons; selection toggles between its two.
+		Wire(gallery.selectionBtnOff, gallery, "StartMultiSelection");
+		Wire(gallery.selectionBtnOn, gallery, "StopMultiSelection");
+		Wire(gallery.deleteBtnOn, gallery, "DeleteImages");
+		Wire(gallery.downloadBtnOn, gallery, "SaveImageToPhone");
 		gallery.photoContentPrefab = GalleryItem<PhotoGalleryContent>("PhotoItem");
 		gallery.videoContentPrefab = GalleryItem<VideoGalleryContent>("VideoItem");
 
@@ -468,6 +502,7 @@ public static class Scene
 		image.fullScreenTexture = Add<UITexture>("Texture", image.gameObject);
 		image.fullScreenTexture.SetDimensions(1536, 1536);
 		image.videoPlayButton = Button("PlayButton", image.gameObject).transform;
+		Wire(image.videoPlayButton.gameObject, image, "PlayRecording");
 		return image;
 	}
 
@@ -567,4 +602,11 @@ public static class Scene
 			Debug.LogWarning("Scene: no downloadable pack in the Santa section for the pick-camera download button");
 		}
 	}
+}
+
+/// <summary>A button's click handler as the scene file holds it: the script and the method that a tap calls.</summary>
+public class ClickHandler : MonoBehaviour
+{
+	public Component target;
+	public string method;
 }

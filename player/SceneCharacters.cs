@@ -285,8 +285,7 @@ public static class SceneCharacters
 			ARAssetDownload download = page.AddComponent<ARAssetDownload>();
 			download.loader = character.loader;
 			download.asset = selectable;
-			download.view = Make("download", page, typeof(DownloadView)).GetComponent<DownloadView>();
-			Fill(download.view);
+			download.view = Scene.BuildDownloadView(page);
 		}
 		scroller.xRange = new Vector2(-index * scroller.pageSize, 0f);
 	}

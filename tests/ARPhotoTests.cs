@@ -42,6 +42,7 @@ public class ARPhotoTests : AppTest
 		Assert.Same(pick.SantaPoster, pick.PosterTexture.mainTexture);
 		Assert.Equal(pick.SantaInstructionLocalizationKey, pick.InstructionLabel.key);
 		Assert.False(pick.NotInStoreButton.activeSelf || pick.ScanNowButton.gameObject.activeSelf);
+		Install("DownloadSanta");
 		Run(AR, "wait 1");
 		Assert.Equal(AppState.MakeAWish, State);
 		Assert.True(Master.IsSantaMode);
@@ -98,7 +99,9 @@ public class ARPhotoTests : AppTest
 		Assert.Equal("none", Popup);
 
 		Leave("ARPhotoGUIController");
-		Run("press AppStartGUIController.StartSantaBtnPressed", "wait 1", AR, "wait 1", "track nexo-shield");
+		Run("press AppStartGUIController.StartSantaBtnPressed", "wait 1");
+		Install("DownloadSanta");
+		Run(AR, "wait 1", "track nexo-shield");
 		Assert.Equal("WrongPosterSanta", Popup);
 		Assert.Equal("Nexo shield", popups.Prompts[2].Title.text);
 		Run("lose nexo-shield");
@@ -133,6 +136,8 @@ public class ARPhotoTests : AppTest
 		Assert.Equal("page-friends", gui.scroller.selected.name);
 		Assert.Contains("refused", Run("press ARPhotoGUIController.SelectCharacter"));
 		Assert.Equal("ninjago", Master.arPhotoController.selectedCharacter.name);
+		// Its own poster shows it unloaded: no animator to fire an event.
+		Assert.Contains("refused", Run("track friends-poster", "wait 1", "anim StartedBeckon", "lose friends-poster", "track minifig-poster", "wait 1"));
 		Install("page-friends");
 		Run("wait 1", "press ARPhotoGUIController.SelectCharacter", "wait 1");
 		Assert.Equal("friends", Master.arPhotoController.selectedCharacter.name);
@@ -167,7 +172,8 @@ public class ARPhotoTests : AppTest
 	public void APhotoIsAScreenSizedJpegWithAPngThumbnailAThreeAndAHalfthOfIt()
 	{
 		StartAR();
-		Run("track minifig-poster", "wait 1", "press ARPhotoGUIController.TakePhoto", "wait 1");
+		PlayPoses();
+		Run("press ARPhotoGUIController.TakePhoto", "wait 1");
 		string photo = Assert.Single(Photos());
 		Assert.Matches(@"^\d{12}_ARPhoto\.png$", photo);
 		DateTime taken = DateTime.ParseExact(photo.Substring(0, 12), "yyMMddHHmmss", null);
@@ -194,6 +200,7 @@ public class ARPhotoTests : AppTest
 				File.WriteAllBytes(Path.Combine(GalleryFolder, "2001010000" + i.ToString("00") + "_ARPhoto_THUMB.png"), png);
 			}
 		});
+		PlayPoses();
 		Run("press ARPhotoGUIController.TakePhoto", "wait 1");
 		Assert.Equal(51, Player.GalleryFiles().Count);
 		Assert.Equal("none", Popup);
@@ -208,7 +215,8 @@ public class ARPhotoTests : AppTest
 		StartAR();
 		Run("track minifig-poster", "wait 1", "press ARPhotoGUIController.PressedHomeButton", "wait 1");
 		Assert.Equal("none", Popup);
-		Run(Home, "wait 1", AR, "wait 1", "track minifig-poster", "wait 1");
+		Run(Home, "wait 1", AR, "wait 1");
+		PlayPoses();
 		ARCharacter minifig = Player.ActiveCharacter();
 		Run("press ARPhotoGUIController.TakePhoto", "wait 1", "press ARPhotoGUIController.GalleryBtnPressed", "wait 1");
 		Assert.Equal(AppState.Gallery, State);

@@ -51,15 +51,31 @@ public abstract class AppTest : IDisposable
 		return output;
 	}
 
+	/// <summary>The minifig poster tracked and its poses played, so that the photo button shows.</summary>
+	protected void PlayPoses()
+	{
+		Run("track minifig-poster", "wait 1", "anim StartedBeckon", "wait 1", "press ARPhotoGUIController.PlayButtonPressed", "wait 5");
+	}
+
+	/// <summary>A first visit's instructions: paged to the last page, where their close button shows, then closed.</summary>
+	protected void CloseFirstRunInstructions()
+	{
+		while (Gui.instructionsGUIController.rightButton.activeInHierarchy) Run("press InstructionsGUIController.PressedRight", "wait 1");
+		Run("press InstructionsGUIController.PressedCloseButton", "wait 1");
+	}
+
 	/// <summary>A user downloading the pack of the ARAssetDownload on that object once its link has come: download, then install.</summary>
 	protected void Install(string owner)
 	{
-		ARAssetLoader loader = Player.Find<ARAssetDownload>(owner).loader;
+		ARAssetDownload download = Player.Find<ARAssetDownload>(owner);
+		ARAssetLoader loader = download.loader;
 		Assert.True(WaitFor(() => loader.GetAssetUrl().StartsWith("http")));
 		Run("press " + owner + ":ARAssetDownload.PressedDownload");
-		Assert.True(WaitFor(() => NativeDownload.GetStatus(loader.GetAssetUrl()) >= NativeDownload.Status.Downloaded, 10));
+		Assert.True(WaitFor(() => download.view.installButton.activeInHierarchy, 10));
 		Run("press " + owner + ":ARAssetDownload.PressedInstall");
 		Assert.True(WaitFor(() => NativeDownload.GetStatus(loader.GetAssetUrl()) == NativeDownload.Status.Installed, 10));
+		// The pack's poll reports the finished download in a later frame.
+		Run("wait 0.1");
 	}
 
 	/// <summary>Runs `wait 0.1` until the condition holds or that much real time passed (downloads run in real time).</summary>

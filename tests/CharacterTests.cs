@@ -17,6 +17,12 @@ public class CharacterTests : AppTest
 		return Model();
 	}
 
+	/// <summary>The character beckons, and the user taps play: the countdown starts and the pause button shows.</summary>
+	void Play()
+	{
+		Run("anim StartedBeckon", "wait 0.3", "press ARPhotoGUIController.PlayButtonPressed");
+	}
+
 	GameObject Model() { return model = Player.ActiveCharacter() == null ? null : Player.AnimatorObject(Player.ActiveCharacter()); }
 
 	AudioSource Src(string key) { return model.GetComponent<AudioHolder>().GetSource(key); }
@@ -28,6 +34,7 @@ public class CharacterTests : AppTest
 		StartAR();
 		Track("fireman-poster");
 		Assert.Same(Player.ActiveCharacter().loader.AssetTransform.gameObject, model);
+		Play();
 		Assert.DoesNotContain("does not contain", Run("anim AnimEvent_PlayFireSounds", "anim AnimEvent_StartFire left", "anim AnimEvent_FadeToDirty 1"));
 		Assert.Same(model.transform, Src("fire-1").transform.parent);
 		Assert.True(Src("fire-1").isPlaying && Src("fire-2").clip.name == "fire-right" && Src("fire-2").isPlaying && !Src("misc").isPlaying);
@@ -88,6 +95,7 @@ public class CharacterTests : AppTest
 		Run("press PickCameraModeGUIController.PressedARButton", "wait 1");
 		Track("santa-poster");
 		Assert.Equal(AppState.MakeAWish, State);
+		Play();
 		Animator animator = Player.ActiveCharacter().animator;
 		Assert.DoesNotContain("does not contain", Run("anim AnimEvent_SetVisible", "anim AnimEvent_ShowBubbles", "anim AnimEvent_PopBubble car", "anim AnimEvent_PlayToyClip 1"));
 		Assert.True(animator.GetBool("Visible"));
@@ -124,10 +132,11 @@ public class CharacterTests : AppTest
 	public void NexoPowerEventsPlayTheirEffectsAndTheSharedShield()
 	{
 		Start();
-		Run("press AppStartGUIController.StartNexoBtnPressed", "press NexoPreScanGUIController.PressedNexoButton", "press InstructionsGUIController.PressedCloseButton");
+		Run("press AppStartGUIController.StartNexoBtnPressed", "press NexoPreScanGUIController.PressedNexoButton", "wait 1");
+		CloseFirstRunInstructions();
 		Install("Power_Arrow Strike");
 		Track("nexo-shield");
-		Run("press NexoGUIController.SelectPower");
+		Run("press NexoGUIController.SelectPower", "anim AnimEvent_StartedBeckon", "wait 0.3", "press NexoGUIController.PlayButtonPressed");
 		Model();
 		Assert.IsType<ArrowStrikeController>(model.GetComponent<AnimatorController>());
 		Assert.DoesNotContain("does not contain", Run("anim AnimEvent_StartedAnimation", "anim AnimEvent_PlayArrowClip", "anim AnimEvent_ArrowImpact 2",
@@ -233,7 +242,8 @@ public class CharacterTests : AppTest
 	public void VisualHelpersOnTheNexoScreenFollowScrollerCamerasAndPosters()
 	{
 		Start();
-		Run("press AppStartGUIController.StartNexoBtnPressed", "press NexoPreScanGUIController.PressedNexoButton", "press InstructionsGUIController.PressedCloseButton");
+		Run("press AppStartGUIController.StartNexoBtnPressed", "press NexoPreScanGUIController.PressedNexoButton", "wait 1");
+		CloseFirstRunInstructions();
 		Run("track nexo-shield", "wait 0.3", "drag PowerScroller:ScrollView -800", "wait 1");
 		HorizontalTilingBackground tiles = Player.Find<HorizontalTilingBackground>();
 		Assert.True(tiles.target.localPosition.x < -400f);
@@ -262,6 +272,7 @@ public class CharacterTests : AppTest
 	{
 		StartAR();
 		Track("clay-poster");
+		Play();
 		Run("anim AnimEvent_PlayGloblinClip", "wait 1.5", "anim AnimEvent_PlayMovementClip", "anim AnimEvent_StartSwordEffect", "wait 0.7");
 		Assert.True(!Src("globlin").isPlaying && Src("movement").isPlaying && Fx("sword").isPlaying);
 		float time = Src("movement").time;

@@ -46,10 +46,11 @@ public class NavigationTests : AppTest
 		Go("press AppStartGUIController.StartSantaBtnPressed");
 		Assert.True(Master.IsSantaMode);
 		Assert.Equal(AppState.AppStart, Master.previousState);
+		Install("DownloadSanta");
 		Go("press PickCameraModeGUIController.PressedARButton");
 		Assert.Equal(AppState.Instructions, State);
 		Assert.True(Master.IsSantaMode);
-		Go("press InstructionsGUIController.PressedCloseButton");
+		CloseFirstRunInstructions();
 		Assert.Equal(AppState.MakeAWish, State);
 		Assert.Equal(AppState.Instructions, Master.previousState);
 		Assert.True(Master.IsSantaMode);
@@ -104,8 +105,8 @@ public class NavigationTests : AppTest
 	public void BackAfterInstructionsGoesToAppStart()
 	{
 		Start();
-		Go("press AppStartGUIController.StartBtnPressed", "press PickCameraModeGUIController.PressedARButton",
-			"press InstructionsGUIController.PressedCloseButton");
+		Go("press AppStartGUIController.StartBtnPressed", "press PickCameraModeGUIController.PressedARButton");
+		CloseFirstRunInstructions();
 		Assert.Equal(AppState.ARPhoto, State);
 		Go("back");
 		Assert.Equal(AppState.AppStart, State);
@@ -164,11 +165,12 @@ public class NavigationTests : AppTest
 	{
 		// A small screen keeps the saved video's images quick to encode.
 		Start(screen: "384x512");
-		Go("press AppStartGUIController.StartBtnPressed", "press PickCameraModeGUIController.PressedARButton",
-			"press InstructionsGUIController.PressedCloseButton", "track minifig-poster");
+		Go("press AppStartGUIController.StartBtnPressed", "press PickCameraModeGUIController.PressedARButton");
+		CloseFirstRunInstructions();
+		PlayPoses();
 		ARCharacter character = Player.ActiveCharacter();
 		Assert.False(character.needsToResetAnimation);
-		Run("press TakePosterPhotoGUIController.ToggleToVideo", "press TakePosterPhotoGUIController.StartRecording", "wait 1");
+		Go("press TakePosterPhotoGUIController.ToggleToVideo", "press TakePosterPhotoGUIController.StartRecording");
 		Assert.True(Service<VideoService>.I.currentlyRecording);
 		Run("pause", "wait 2");
 		Assert.True(character.needsToResetAnimation);
@@ -188,7 +190,8 @@ public class NavigationTests : AppTest
 	{
 		Start();
 		Assert.False(CameraDevice.Instance.IsActive);
-		Run("press MasterController.ResetCamera x");
+		// The device's callbacks are not taps: they arrive while a popup is open.
+		Run("press MasterController.CameraAccessDenied x", "press MasterController.ResetCamera x");
 		Assert.True(CameraDevice.Instance.IsActive);
 		Assert.True(VuforiaManager.Instance.Initialized);
 

@@ -33,7 +33,7 @@ public class NexoTests : AppTest
 		// The first visit shows the instructions: the camera is as before.
 		Assert.Equal(AppState.Instructions, State);
 		Assert.Equal(near, Camera.main.nearClipPlane);
-		Run("press InstructionsGUIController.PressedCloseButton", "wait 1");
+		CloseFirstRunInstructions();
 		Assert.Equal(AppState.Nexo, State);
 		Assert.Equal(0.1f, Camera.main.nearClipPlane);
 		Run("press NexoGUIController.PressedHomeButton", "wait 1");
@@ -101,7 +101,7 @@ public class NexoTests : AppTest
 		Assert.False(NexoGui.PowerSelectAnimator.GetBool("ShowCharacterSelect"));
 		Assert.NotNull(power.animController);
 
-		Run("press NexoGUIController.PlayButtonPressed", "wait 1");
+		Run("anim AnimEvent_StartedBeckon", "wait 1", "press NexoGUIController.PlayButtonPressed", "wait 1");
 		Assert.False(power.animator.GetBool("StartPoses"));
 		Run("wait 4");
 		Assert.Equal("0", NexoGui.countdownTimer.GetComponent<UITimer>().label.text);

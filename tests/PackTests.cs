@@ -54,7 +54,7 @@ public class PackTests : AppTest
 		StartSanta();
 		App.Server.Delay = 2000;
 		Run("press " + Pack + "PressedDownload");
-		Assert.True(WaitFor(() => Status == NativeDownload.Status.Downloading));
+		Assert.True(WaitFor(() => Status == NativeDownload.Status.Downloading && View.cancelButton.activeSelf));
 		Run("press " + Pack + "PressedCancel");
 		Assert.Equal(NativeDownload.Status.None, Status);
 		Assert.True(View.restartButton.activeSelf);
@@ -68,8 +68,8 @@ public class PackTests : AppTest
 		App.Server.Delay = 0;
 		Run("press " + Pack + "PressedRestart");
 		Assert.True(WaitFor(() => View.installButton.activeSelf));
-		// Once downloaded, cancel leaves it so.
-		Run("press " + Pack + "PressedCancel");
+		// Once downloaded, cancel is not offered.
+		Assert.Contains("refused", Run("press " + Pack + "PressedCancel"));
 		Assert.Equal(NativeDownload.Status.Downloaded, Status);
 		Assert.True(View.installButton.activeSelf);
 	}
@@ -159,10 +159,12 @@ public class PackTests : AppTest
 		StartSanta();
 		Install("DownloadSanta");
 		string extra = "https://config.example/packs/minifig-extra.xz";
-		Run("press page-friends:ARAssetDownload.PressedDownload");
+		// The friends page of the minifig selector.
+		Run("wait 1", "back", "wait 1", "press AppStartGUIController.StartBtnPressed", "wait 1", "press PickCameraModeGUIController.PressedARButton", "wait 1",
+			"track minifig-poster", "wait 1", "anim FinishedPoseLoop", "wait 1", "drag ScrollView -2000", "wait 1", "press page-friends:ARAssetDownload.PressedDownload");
 		Assert.True(WaitFor(() => NativeDownload.GetStatus(extra) == NativeDownload.Status.Downloaded));
 		Assert.NotEmpty(Directory.GetFiles(Path.Combine(Data, "downloads"), "*.xz"));
-		Run("back", "wait 1", "press AppStartGUIController.SettingsBtnPressed", "wait 1");
+		Run("press ARPhotoGUIController.PressedHomeButton", "wait 1", "press AppStartGUIController.SettingsBtnPressed", "wait 1");
 		SettingsGUIController settings = Gui.settingsGUIController;
 		Assert.True(settings.DeleteDownloadsButton.activeInHierarchy);
 

@@ -50,8 +50,8 @@ public class ScreenTests : AppTest
 		Start();
 		Run("press AppStartGUIController.CatalogBtnPressed", "wait 1");
 		CatalogGUIController catalog = Gui.catalogGUIController;
-		Assert.Contains("past the first page", Run("press CatalogGUIController.PressedLeft", "wait 1"));
-		AssertPage(catalog, 0);
+		// The arrow is hidden at an end; a drag past it bounces back.
+		Assert.Contains("refused", Run("press CatalogGUIController.PressedLeft"));
 		Run("drag CatalogGUIController 600", "wait 1");
 		AssertPage(catalog, 0);
 		// Under a fifth of the screen width (307 units): back to the same page.
@@ -63,8 +63,7 @@ public class ScreenTests : AppTest
 		AssertPage(catalog, 4);
 		Assert.True(catalog.leftButton.activeSelf);
 		Assert.False(catalog.rightButton.activeSelf);
-		Assert.Contains("past the last page", Run("press CatalogGUIController.PressedRight", "wait 1"));
-		AssertPage(catalog, 4);
+		Assert.Contains("refused", Run("press CatalogGUIController.PressedRight"));
 		Run("drag CatalogGUIController -600", "wait 1");
 		AssertPage(catalog, 4);
 
@@ -94,8 +93,9 @@ public class ScreenTests : AppTest
 		Run("press InstructionsGUIController.PressedCloseButton", "wait 1");
 		Assert.Equal(AppState.ARPhoto, State);
 		// The flag also covers make a wish.
-		Run("press ARPhotoGUIController.PressedHomeButton", "wait 1", "press AppStartGUIController.StartSantaBtnPressed", "wait 1",
-			"press PickCameraModeGUIController.PressedARButton", "wait 1");
+		Run("press ARPhotoGUIController.PressedHomeButton", "wait 1", "press AppStartGUIController.StartSantaBtnPressed", "wait 1");
+		Install("DownloadSanta");
+		Run("press PickCameraModeGUIController.PressedARButton", "wait 1");
 		Assert.Equal(AppState.MakeAWish, State);
 	}
 
@@ -273,8 +273,9 @@ public class ScreenTests : AppTest
 	public void RatingButtonHeldOverTwoSecondsAsksForReviewInTheLanguage()
 	{
 		Start(prefs: () => PlayerPrefs.SetString("currentLanguage", "Danish"));
-		Run("press AppStartGUIController.SettingsBtnPressed", "wait 1");
 		EtceteraAndroid.LastReview = null;
+		Assert.Contains("refused", Run("hold AppRatingButton 3"));
+		Run("press AppStartGUIController.SettingsBtnPressed", "wait 1");
 		Run("hold AppRatingButton 1.8");
 		Assert.Null(EtceteraAndroid.LastReview);
 		Run("hold AppRatingButton 2.3");
