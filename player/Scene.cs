@@ -350,12 +350,13 @@ public static class Scene
 		return pages;
 	}
 
-	static CatalogGUIController BuildCatalog()
+	/// <summary>A paged screen (the catalog and the instructions): drag, moving holder, pages and the two wired arrows.</summary>
+	static T BuildPaged<T>(string name, int pages, string prefix) where T : CatalogGUIController
 	{
-		CatalogGUIController screen = MakeScreen<CatalogGUIController>("CatalogGUI");
+		T screen = MakeScreen<T>(name);
 		screen.gameObject.AddComponent<DragRecognizer>();
 		screen.movingHolder = Make("movingHolder", screen.holder).transform;
-		screen.allCatalogPages = Pages(screen.movingHolder, 5, "CatalogPage");
+		screen.allCatalogPages = Pages(screen.movingHolder, pages, prefix);
 		screen.leftButton = Button("LeftButton", screen.holder);
 		Wire(screen.leftButton, screen, "PressedLeft");
 		screen.rightButton = Button("RightButton", screen.holder);
@@ -363,13 +364,15 @@ public static class Scene
 		return screen;
 	}
 
+	static CatalogGUIController BuildCatalog()
+	{
+		return BuildPaged<CatalogGUIController>("CatalogGUI", 5, "CatalogPage");
+	}
+
 	static InstructionsGUIController BuildInstructions()
 	{
-		InstructionsGUIController screen = MakeScreen<InstructionsGUIController>("InstructionsGUI");
-		screen.gameObject.AddComponent<DragRecognizer>();
-		screen.movingHolder = Make("movingHolder", screen.holder).transform;
 		// Poster pages 0-2, Nexo pages 3-4, welcome pages 5-6.
-		screen.allCatalogPages = Pages(screen.movingHolder, 7, "InstructionPage");
+		InstructionsGUIController screen = BuildPaged<InstructionsGUIController>("InstructionsGUI", 7, "InstructionPage");
 		screen.instructionSets = new List<InstructionsGUIController.InstructionSet>
 		{
 			new InstructionsGUIController.InstructionSet { start = 0, end = 3, active = true, InstructionType = InstructionsGUIController.InstructionType.Poster },
@@ -377,10 +380,6 @@ public static class Scene
 			new InstructionsGUIController.InstructionSet { start = 5, end = 7, active = false, InstructionType = InstructionsGUIController.InstructionType.Welcome },
 		};
 		screen.nonARInstructions = Make("NonARInstructions", screen.holder, typeof(UITexture));
-		screen.leftButton = Button("LeftButton", screen.holder);
-		Wire(screen.leftButton, screen, "PressedLeft");
-		screen.rightButton = Button("RightButton", screen.holder);
-		Wire(screen.rightButton, screen, "PressedRight");
 		screen.closeButton = Button("CloseButton", screen.holder);
 		Wire(screen.closeButton, screen, "PressedCloseButton");
 		screen.specialCloseButton = Button("SpecialCloseButton", screen.holder);
