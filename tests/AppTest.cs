@@ -51,10 +51,18 @@ public abstract class AppTest : IDisposable
 		return output;
 	}
 
+	/// <summary>The character beckons, and the user taps play: the countdown starts and the pause button shows.</summary>
+	protected void Play()
+	{
+		Run("anim StartedBeckon", "wait 0.3", "press ARPhotoGUIController.PlayButtonPressed");
+	}
+
 	/// <summary>The minifig poster tracked and its poses played, so that the photo button shows.</summary>
 	protected void PlayPoses()
 	{
-		Run("track minifig-poster", "wait 1", "anim StartedBeckon", "wait 1", "press ARPhotoGUIController.PlayButtonPressed", "wait 5");
+		Run("track minifig-poster", "wait 1");
+		Play();
+		Run("wait 5");
 	}
 
 	/// <summary>A first visit's instructions: paged to the last page, where their close button shows, then closed.</summary>

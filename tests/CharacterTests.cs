@@ -17,12 +17,6 @@ public class CharacterTests : AppTest
 		return Model();
 	}
 
-	/// <summary>The character beckons, and the user taps play: the countdown starts and the pause button shows.</summary>
-	void Play()
-	{
-		Run("anim StartedBeckon", "wait 0.3", "press ARPhotoGUIController.PlayButtonPressed");
-	}
-
 	GameObject Model() { return model = Player.ActiveCharacter() == null ? null : Player.AnimatorObject(Player.ActiveCharacter()); }
 
 	AudioSource Src(string key) { return model.GetComponent<AudioHolder>().GetSource(key); }
