@@ -373,6 +373,7 @@ public class MasterController : MySingleton<MasterController> {
 		CameraDevice.Instance.Deinit();
 		
 		//re initialize everything
+		CameraDevice.Instance.Init(CameraDevice.CameraDirection.CAMERA_DEFAULT);
 		CameraDevice.Instance.Start();
 		VuforiaManager.Instance.Init();
 	}

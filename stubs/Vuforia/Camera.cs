@@ -46,6 +46,11 @@ namespace Vuforia
 			FOCUS_MODE_CONTINUOUSAUTO,
 		}
 
+		public enum CameraDirection
+		{
+			CAMERA_DEFAULT,
+		}
+
 		internal static CameraDevice instance;
 
 		public static CameraDevice Instance
@@ -56,10 +61,19 @@ namespace Vuforia
 		/// <summary>True between Start and Stop / Deinit.</summary>
 		public bool IsActive { get; private set; }
 
+		bool initialized;
+
+		public bool Init(CameraDirection direction)
+		{
+			this.initialized = true;
+			return true;
+		}
+
+		/// <summary>Fails on a camera that is not initialised.</summary>
 		public bool Start()
 		{
-			this.IsActive = true;
-			return true;
+			this.IsActive = this.initialized;
+			return this.initialized;
 		}
 
 		public bool Stop()
@@ -71,6 +85,7 @@ namespace Vuforia
 		public bool Deinit()
 		{
 			this.IsActive = false;
+			this.initialized = false;
 			return true;
 		}
 
