@@ -83,6 +83,10 @@ public class MaterialFade : MonoBehaviour {
                 FadeObject(FadingState.IN);
                 break;
             case FadingState.OFF:
+                // The alpha fade can end before the longer radius fade-out, which must not go on.
+                foreach (IEnumerator coroutine in currentCoroutines) {
+                    StopCoroutine(coroutine);
+                }
                 foreach (Material material in MaterialsToFadeIn) {
                     IEnumerator coroutine = FadeIn(material);
                     currentCoroutines.Add(coroutine);
@@ -208,7 +212,7 @@ public class MaterialFade : MonoBehaviour {
 
     /// <summary>
     /// Alpha is re-read every frame, so the fade continues from wherever an earlier fade left it.
-    /// It drops 1 per FadeInTime seconds and is not clamped, so it can end slightly below 0.
+    /// It drops 1 per FadeOutTime seconds and is not clamped, so it can end slightly below 0.
     /// </summary>
     private IEnumerator FadeOutAlpha(Material mat) {
         _state = FadingState.OUT;
@@ -216,7 +220,7 @@ public class MaterialFade : MonoBehaviour {
         float alpha = mat.GetFloat(AlphaPropertyName);
         while (alpha > 0) {
             alpha = mat.GetFloat(AlphaPropertyName);
-            alpha -= 1f / FadeInTime * Time.deltaTime;
+            alpha -= 1f / FadeOutTime * Time.deltaTime;
             mat.SetFloat(AlphaPropertyName, alpha);
 
             yield return null;

@@ -326,6 +326,9 @@ public class CharacterTests : AppTest
 		StartAR();
 		MaterialFade fade = Track("rey-poster").GetComponent<MaterialFade>();
 		Material alpha = fade.ObjectToFadeOut.GetComponent<Renderer>().material;
+		// A fade-in while the radius still fades out (the alpha fade already ended) stops that fade-out.
+		Run("anim AnimEvent_FadeOutBackground", "wait 0.2", "anim AnimEvent_FadeInBackground", "wait 0.8");
+		Assert.True(fade.ObjectToFadeOut.activeSelf);
 		Run("anim AnimEvent_FadeOutBackground", "wait 0.4");
 		Assert.InRange(fade.MaterialsToFadeOut[0].GetFloat("_BrushSize"), 100f, 500f);
 		Run("wait 0.6");
