@@ -110,7 +110,8 @@ public partial class ARPhotoController : BaseStateController
         {
             if (posterTargets[i].isTracking)
             {
-                ActivateTargetForPoster(posterTargets[i]);
+                if (posterTargets[i].character != null)
+                    ActivateTargetForPoster(posterTargets[i]);
                 isTracking = true;
             }
             else

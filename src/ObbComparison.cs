@@ -12,25 +12,26 @@ public class ObbComparison : Comparer<WordResult> {
         var box1 = x.Obb;
         var box2 = y.Obb;
 
-        // If the midpoint of both centres lies within box2's vertical span, the two words count as
-        // one row.
+        // If the midpoint of both centres lies within either box's vertical span, the two words count
+        // as one row.
         var position = (box1.Center + box2.Center) * 0.5f;
 
         var box2Min = box2.Center - box2.HalfExtents;
         var box2Max = box2.Center + box2.HalfExtents;
+        var box1Min = box1.Center - box1.HalfExtents;
+        var box1Max = box1.Center + box1.HalfExtents;
 
-        if(position.y < box2Max.y && position.y > box2Min.y) {
+        if((position.y < box2Max.y && position.y > box2Min.y) || (position.y < box1Max.y && position.y > box1Min.y)) {
             return CompareX(box1, box2);
         }
         return CompareY(box1, box2);
     }
 
     private static int CompareX(OrientedBoundingBox box1, OrientedBoundingBox box2) {
-        // Never returns 0; equal coordinates give -1.
-        return box1.Center.x > box2.Center.x ? 1 : -1;
+        return box1.Center.x.CompareTo(box2.Center.x);
     }
 
     private static int CompareY(OrientedBoundingBox box1, OrientedBoundingBox box2) {
-        return box1.Center.y > box2.Center.y ? 1 : -1;
+        return box1.Center.y.CompareTo(box2.Center.y);
     }
 }

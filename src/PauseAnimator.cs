@@ -44,7 +44,9 @@ public class PauseAnimator : AnimatorController {
         base.PauseAnimations();
         enterAudio.Pause();
         idleAudio.Pause();
-        myAudio.Pause();
+        if (myAudio != null) {
+            myAudio.Pause();
+        }
         // Times are read after pausing so the stored values match where each clip halted.
         enterAudioTime = enterAudio.time;
         idleAudioTime = idleAudio.time;
