@@ -174,7 +174,7 @@ public class ScanningOutlineController : MonoBehaviour {
             if (currentButton == button) {
                 return;
             }
-            SetButtonEnabled(currentButton, true);
+            SetButtonEnabled(button, true);
             MySingleton<MasterController>.instance.audioPlayer.PlayAudioClip(AudioPlayer.AudioClipName.
 
                 CameraButtonAppear, true

@@ -93,8 +93,10 @@ public class GalleryTests : AppTest
 		Assert.False(Everyplay.IsRecording());
 
 		Everyplay.HostStart(true);
-		Run("press TakePosterPhotoGUIController.ToggleToVideo", "press TakePosterPhotoGUIController.StartRecording");
-		Assert.Contains("already recording", Run("press TakePosterPhotoGUIController.StartRecording"));
+		// The refused start showed the stop button; stop brings the record button back.
+		Run("wait 0.6", "press TakePosterPhotoGUIController.BtnEvent_StopRecording", "wait 0.6", "press TakePosterPhotoGUIController.StartRecording");
+		// The record button goes out with the stop button in: a second start can't be tapped.
+		Assert.Contains("refused", Run("press TakePosterPhotoGUIController.StartRecording"));
 
 		// Stopped before a random thumbnail: it takes one and stops only once it has arrived.
 		Service<VideoService>.I.StopRecording();
