@@ -98,8 +98,8 @@ public class ARCharacter : MonoBehaviour
     private float lostTime = 0;
     public void Update()
     {
-        // Fires StopEvent every frame while lost past TimeUntilReset, not once.
-        if(!tracked && (Time.realtimeSinceStartup - lostTime)  > TimeUntilReset)
+        // Fires StopEvent once when lost past TimeUntilReset; the reset flag then holds it off.
+        if(!tracked && !needsToResetAnimation && (Time.realtimeSinceStartup - lostTime)  > TimeUntilReset)
         {
             needsToResetAnimation = true;
             StopEvent();

@@ -52,6 +52,8 @@ public class CameraController : MonoBehaviour
 	}
 
 	public IEnumerator PortraitToLandscape(Texture2D portraitTex, Texture2D landscapeTex, FlashEffect flash = null) {
+		// Read now: a later landscape photo sets the field again while this one still waits.
+		string photoName = _landscapePhotoName;
 		Color32[] input = portraitTex.GetPixels32();
 		Color32[] output = new Color32[input.Length];
 		int portraitWidth = portraitTex.width;
@@ -83,7 +85,7 @@ public class CameraController : MonoBehaviour
 		thread.Join();
 		landscapeTex.SetPixels32(output);
 		landscapeTex.Apply();
-		MySingleton<GUIController>.instance.mediaGallery.SaveImage(_landscapePhotoName ?? name, landscapeTex);
+		MySingleton<GUIController>.instance.mediaGallery.SaveImage(photoName ?? name, landscapeTex);
 	}
 
 	public void GetRatio()

@@ -75,7 +75,7 @@ public class CatalogGUIController : GUIModuleBaseController {
 		}
 		else if (finger.Index != dragFingerIndex)
 		{
-			AutoAnimate((movingHolder.localPosition.x - originX) / screenScale);
+			AutoAnimate(movingHolder.localPosition.x - originX);
 			dragFingerIndex = -1;
 		}
 		else
@@ -89,7 +89,7 @@ public class CatalogGUIController : GUIModuleBaseController {
 			}
 			else if (gesture.Phase == ContinuousGesturePhase.Ended)
 			{
-				AutoAnimate((movingHolder.localPosition.x - originX) / screenScale);
+				AutoAnimate(movingHolder.localPosition.x - originX);
 				dragFingerIndex = -1;
 			}
 		}

@@ -50,14 +50,13 @@ public class ReticleView : MonoBehaviour {
             visible = false;
             rotateIcon.TriggerFadeOut();
         }
-        // When the frame is inactive there is no fade to wait for, so the swirl triggers at once,
-        // even if playSwirl is false.
+        // When the frame is inactive there is no fade to wait for, so the swirl triggers at once.
         if (frame.gameObject.activeInHierarchy) {
             frame.TriggerFadeOut();
             if (playSwirl) {
                 StartCoroutine(WaitThenPlaySwirlAnim());
             }
-        } else {
+        } else if (playSwirl) {
             SwirlAnim.SetTrigger("DoAnim");
         }
     }

@@ -20,6 +20,10 @@ public class ScreenGrabber : MonoBehaviour {
         renderTex = new RenderTexture(Screen.width, Screen.height, 24, RenderTextureFormat.ARGB32);
     }
 
+    public void OnDestroy() {
+        Destroy(renderTex);
+    }
+
     public void OnPreCull() {
         if (ShouldTakeThumbnail) {
             // Copies the AR camera projection just before culling so the thumbnail matches what

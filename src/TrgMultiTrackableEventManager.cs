@@ -96,10 +96,9 @@ public class TrgMultiTrackableEventManager : TrgTrackableEventHandler
             }
 
             _currentTarget = null;
+            // Cleared only with the current target: a non-current one lost leaves it tracked.
+            isTracking = false;
         }
-            
-        // Cleared even when a non-current target is lost, while another may still be tracked.
-        isTracking = false;
     }
 
     void MoveChildren(Transform source, Transform destination)
