@@ -44,7 +44,8 @@ public class ARAssetDownload : MonoBehaviour
                 status == NativeDownload.Status.Installed) {
                 SetGuiToCurrentStatus(status, loader.GetAssetUrl());
             } else {
-                Service<CoroutineService>.I.StartCoroutine (CheckDownloadStatus (loader.GetAssetUrl ()));
+                DownloadCoroutine = CheckDownloadStatus (loader.GetAssetUrl ());
+                Service<CoroutineService>.I.StartCoroutine (DownloadCoroutine);
             }
         }
     }
@@ -71,6 +72,10 @@ public class ARAssetDownload : MonoBehaviour
     public void PressedInstall ()
     {
         NativeDownload.StartInstall (loader.GetAssetUrl ());
+        // The download's poll may still be waiting for Installed; two polls would report it twice.
+        if (DownloadCoroutine != null) {
+            Service<CoroutineService>.I.StopCoroutine(DownloadCoroutine);
+        }
         DownloadCoroutine = CheckDownloadStatus (loader.GetAssetUrl ());
         Service<CoroutineService>.I.StartCoroutine (DownloadCoroutine);
     }
@@ -224,11 +229,17 @@ public class ARAssetDownload : MonoBehaviour
         }
 
 
-        // Waits through Downloaded and Installing; only Installed ends the poll.
+        // Waits through Downloaded and Installing; Installed ends the poll, as does None once the
+        // install failed or the download was deleted.
         while (status != NativeDownload.Status.Installed)
         {
             status = NativeDownload.GetStatus(url);
             SetGuiToCurrentStatus(status, url, false);
+            if (status == NativeDownload.Status.None)
+            {
+                CheckingDownloadStatus = false;
+                yield break;
+            }
             yield return null;
         }
                 

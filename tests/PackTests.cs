@@ -49,6 +49,32 @@ public class PackTests : AppTest
 	}
 
 	[Fact]
+	public void InstallAfterTheDownloadReportsTheFinishOnce()
+	{
+		StartSanta();
+		int finished = 0;
+		Pick.DownloadSanta.Evt_DownloadFinished += () => finished++;
+		Install("DownloadSanta");
+		Run("wait 1");
+		Assert.Equal(1, finished);
+	}
+
+	[Fact]
+	public void ADownloadDeletedBeforeItsInstallCanBeDownloadedAgain()
+	{
+		StartSanta();
+		Run("press " + Pack + "PressedDownload");
+		Assert.True(WaitFor(() => View.installButton.activeSelf));
+		Run("wait 1", "back", "wait 1", "press AppStartGUIController.SettingsBtnPressed", "wait 1", "press SettingsGUIController.PressedDeleteDownloads", "wait 1",
+			"press SettingsGUIController.PressedClose", "wait 1", "press AppStartGUIController.StartSantaBtnPressed", "wait 1");
+		Assert.Equal(NativeDownload.Status.None, Status);
+		Assert.True(View.downloadButton.activeSelf);
+		Run("press " + Pack + "PressedDownload");
+		Assert.True(WaitFor(() => View.installButton.activeSelf));
+		Assert.Equal(NativeDownload.Status.Downloaded, Status);
+	}
+
+	[Fact]
 	public void CancelStopsOnlyATransferAndRestartStartsAgain()
 	{
 		StartSanta();
