@@ -204,14 +204,16 @@ public class LegoConfigService : Service<LegoConfigService>
         }
 
         System.Text.RegularExpressions.Regex maxAgeRegex = new System.Text.RegularExpressions.Regex(",?\\s?max\\-age\\s?=\\s?([0-9]+)\\s?,?");
-        string matchString = maxAgeRegex.Match(cacheControlValue).Value;
+        System.Text.RegularExpressions.Match maxAgeMatch = maxAgeRegex.Match(cacheControlValue);
+        string matchString = maxAgeMatch.Value;
 
         if(string.IsNullOrEmpty(matchString))
         {
             return expirationTimeInSeconds;
         }
 
-        string expireInSecsString = matchString.Split('=')[1];
+        // The digits alone: the match may end in a comma or a space.
+        string expireInSecsString = maxAgeMatch.Groups[1].Value;
 
         if(!long.TryParse(expireInSecsString, out expirationTimeInSeconds))
         {
