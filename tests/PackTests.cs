@@ -25,6 +25,8 @@ public class PackTests : AppTest
 		Assert.True(Pick.DownloadSanta.gameObject.activeSelf);
 		Assert.True(View.downloadButton.activeSelf);
 		Assert.False(Pick.ScanNowButton.gameObject.activeSelf);
+		int finished = 0;
+		Pick.DownloadSanta.Evt_DownloadFinished += () => finished++;
 
 		App.Server.Delay = 2000;
 		Run("press " + Pack + "PressedDownload");
@@ -42,21 +44,12 @@ public class PackTests : AppTest
 		Assert.Equal("santa", File.ReadAllText(NativeDownload.GetInstallPath(SantaUrl)));
 		Assert.True(Pick.ScanNowButton.gameObject.activeSelf);
 		Assert.Equal("none", Popup);
+		Run("wait 1");
+		Assert.Equal(1, finished);
 
 		// The layout keeps scan now once downloaded.
 		Run("back", "wait 1", "press AppStartGUIController.StartSantaBtnPressed");
 		Assert.False(Pick.DownloadSanta.gameObject.activeSelf);
-	}
-
-	[Fact]
-	public void InstallAfterTheDownloadReportsTheFinishOnce()
-	{
-		StartSanta();
-		int finished = 0;
-		Pick.DownloadSanta.Evt_DownloadFinished += () => finished++;
-		Install("DownloadSanta");
-		Run("wait 1");
-		Assert.Equal(1, finished);
 	}
 
 	[Fact]
