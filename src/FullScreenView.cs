@@ -111,14 +111,14 @@ public class FullScreenView : MonoBehaviour {
 				}
 				else if(gesture.Phase == ContinuousGesturePhase.Ended)
 				{
-					AutoAnimate(movingHolder.localPosition.x / screenScale);
+					AutoAnimate(movingHolder.localPosition.x);
 					Debug.Log("Dragging Stopped!");
 					dragFingerIndex = -1;
 				}
 			}
 			else
 			{
-				AutoAnimate(movingHolder.localPosition.x / screenScale);
+				AutoAnimate(movingHolder.localPosition.x);
 				Debug.Log("Dragging Stopped!");
 				dragFingerIndex = -1;
 			}

@@ -35,9 +35,9 @@ public class GalleryTests : AppTest
 	}
 
 	/// <summary>Two photos and a video (the newest) there at launch, then the gallery opened from AppStart.</summary>
-	void OpenGallery()
+	void OpenGallery(string screen = null)
 	{
-		Start(prefs: () =>
+		Start(screen: screen, prefs: () =>
 		{
 			Photo("250101120000");
 			Video("250103120000");
@@ -153,6 +153,20 @@ public class GalleryTests : AppTest
 		Run("press FullScreenView.ClickedGalleryButton", "wait 1");
 		Assert.False(View.gameObject.activeInHierarchy);
 		Assert.Equal(3, Gallery.mediaList.Count);
+	}
+
+	[Fact]
+	public void FullScreenSwipeThresholdIsAFifthOfTheScreenOnAnotherScreenSize()
+	{
+		// Half the layout height: a fifth of the width is 153.6 px.
+		OpenGallery("768x1024");
+		Run("press 250102120000_ARPhoto_THUMB.png:PhotoGalleryContent.GotClicked", "wait 1");
+		Run("drag FullScreenView -125", "wait 1");
+		AssertShowing(1);
+		Run("drag FullScreenView 125", "wait 1");
+		AssertShowing(1);
+		Run("drag FullScreenView -200", "wait 1");
+		AssertShowing(0);
 	}
 
 	[Fact]
