@@ -35,6 +35,7 @@ public class MediaGallery : MonoBehaviour {
 	public List<MediaGalleryContent> mediaList = new List<MediaGalleryContent>();
 
 	private int numCurrentlySaving;
+	private bool saveFailed; // a native save reported failure since the save began
 
 	// Use this for initialization
 	void Start () {
@@ -434,6 +435,7 @@ public class MediaGallery : MonoBehaviour {
 	{
 		Debug.Log("deleting: "+imagesToSave.Length);
 		bool allGood = true;
+		saveFailed = false;
 		float timeStamp = Time.timeSinceLevelLoad;
 		foreach(MediaGalleryContent image in imagesToSave)
 		{
@@ -450,10 +452,12 @@ public class MediaGallery : MonoBehaviour {
 						yield return www;
 						textureToSave = www.texture;
 						WriteToDisk(textureToSave, imagePath);
+						// The save has encoded the pixels, so the request and texture go unless shown.
+						www.Dispose();
+						if(fullScreenTexture.mainTexture != textureToSave) Destroy(textureToSave);
 					}
 					// At most about four native saves are allowed in flight at once.
-					// numCurrentlySaving falls only when SaveCompleted reports success, so a
-					// failed save keeps its slot and can stall this loop.
+					// numCurrentlySaving falls when SaveCompleted reports, success or failure.
 					while (numCurrentlySaving > 3) {
 						yield return null;
 					}
@@ -467,7 +471,7 @@ public class MediaGallery : MonoBehaviour {
 		
 		yield return null;		
 		float deltaTime = Time.timeSinceLevelLoad - timeStamp;
-		if(!allGood)
+		if(!allGood || saveFailed)
 		{
 			MySingleton<GUIController>.instance.popupGUIControler.DisplayPopup(PopupGUIController.PopupType.SaveError);
 		}
@@ -492,10 +496,14 @@ public class MediaGallery : MonoBehaviour {
 			WWW www = new WWW("file://"+imagePath);
 			yield return www;
 			Debug.LogWarning("Loaded: "+imagePath);
+			saveFailed = false;
 			WriteToDisk(www.texture, imagePath);					
 			
-			MySingleton<GUIController>.instance.popupGUIControler.TransitionOff();
-			MySingleton<MasterController>.instance.audioPlayer.PlayAudioClip(AudioPlayer.AudioClipName.SaveFinished,true);
+			if(!saveFailed)
+			{
+				MySingleton<GUIController>.instance.popupGUIControler.TransitionOff();
+				MySingleton<MasterController>.instance.audioPlayer.PlayAudioClip(AudioPlayer.AudioClipName.SaveFinished,true);
+			}
 		}
 		else
 		{
@@ -507,12 +515,15 @@ public class MediaGallery : MonoBehaviour {
 	IEnumerator DoSaveSingleVideo (string videoPath) {
 		MySingleton<GUIController>.instance.popupGUIControler.DisplayPopup(PopupGUIController.PopupType.Saving);
 		if (File.Exists(videoPath)) {
+			saveFailed = false;
 			WriteVideoToDisk(videoPath);
 			// The native video save reports back through a callback, so this fixed 1.5 s wait only
 			// paces the popup and does not mean the save has finished.
 			yield return new WaitForSeconds(1.5f);
-			MySingleton<GUIController>.instance.popupGUIControler.TransitionOff();
-			MySingleton<MasterController>.instance.audioPlayer.PlayAudioClip(AudioPlayer.AudioClipName.SaveFinished,true);
+			if (!saveFailed) {
+				MySingleton<GUIController>.instance.popupGUIControler.TransitionOff();
+				MySingleton<MasterController>.instance.audioPlayer.PlayAudioClip(AudioPlayer.AudioClipName.SaveFinished,true);
+			}
 		}
 		else
 		{
@@ -605,10 +616,9 @@ public class MediaGallery : MonoBehaviour {
 			Debug.LogWarning("Load Successed: "+imagePath);	
 		}
 		
-		// Here "hh" is a 12-hour clock, unlike the "HH" used elsewhere, so a morning and an
-		// evening save can produce the same name. File.Copy then throws, because it does not
-		// overwrite.
-		string timeStamp = (System.DateTime.Now.ToString("yyMMddhhmmss"));
+		// A 24-hour clock, as elsewhere, so a morning and an evening save get different names;
+		// File.Copy throws on an existing name, because it does not overwrite.
+		string timeStamp = (System.DateTime.Now.ToString("yyMMddHHmmss"));
 		string newPathFolder = "/sdcard/media/images/";
 		string newPath = newPathFolder+"LEGO_"+timeStamp+".png";
 		
@@ -644,10 +654,10 @@ public class MediaGallery : MonoBehaviour {
 	
 	public void SaveCompleted(bool completed)
 	{
-		// Only a successful save frees a slot in the counter used by DoSaveImages.
-		if (completed) {
-			numCurrentlySaving --;
-		} else {	
+		// Every reported save, failed or not, frees a slot in the counter used by DoSaveImages.
+		numCurrentlySaving --;
+		if (!completed) {	
+			saveFailed = true;
 			MySingleton<GUIController>.instance.popupGUIControler.DisplayPopup(PopupGUIController.PopupType.SaveError);
 		}
 

@@ -236,6 +236,18 @@ public class GalleryTests : AppTest
 	}
 
 	[Fact]
+	public void BatchSaveGoesOnAfterTheDeviceFailsSaves()
+	{
+		Start(prefs: () => { for (int i = 1; i <= 5; i++) Photo("25010" + i + "120000"); });
+		Run("press AppStartGUIController.GalleryBtnPressed", "wait 1", "press MediaGallery.StartMultiSelection");
+		for (int i = 1; i <= 5; i++) Run("press 25010" + i + "120000_ARPhoto_THUMB.png:PhotoGalleryContent.GotClicked");
+		AndroidPlugins.NativeShare.FailingSaves = 4;
+		try { Run("press MediaGallery.SaveImageToPhone", "wait 2"); }
+		finally { AndroidPlugins.NativeShare.FailingSaves = 0; }
+		Assert.Equal(new[] { "IMG_0001.jpg" }, Directory.GetFiles(DeviceGallery).Select(Path.GetFileName));
+	}
+
+	[Fact]
 	public void SaveOfAPhotoRemovedMeanwhileShowsSaveError()
 	{
 		OpenGallery();

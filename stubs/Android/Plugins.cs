@@ -83,8 +83,12 @@ namespace AndroidPlugins
 	{
 		static string GalleryFolder { get { return Path.Combine(Engine.DataFolder, "DeviceGallery"); } }
 
+		/// <summary>Host side: the next that many saves fail (the device reports false).</summary>
+		public static int FailingSaves;
+
 		public static bool savePhoto(byte[] bytes)
 		{
+			if (FailingSaves > 0) { FailingSaves--; return false; }
 			string path = NewGalleryPath("IMG_", ".jpg");
 			File.WriteAllBytes(path, bytes);
 			Debug.Log("Device gallery: saved photo " + path);
@@ -95,6 +99,7 @@ namespace AndroidPlugins
 		public static bool saveVideo(string path)
 		{
 			if (!File.Exists(path)) return false;
+			if (FailingSaves > 0) { FailingSaves--; return false; }
 			string target = NewGalleryPath("VID_", ".mp4");
 			File.Copy(path, target);
 			Debug.Log("Device gallery: saved video " + target);
