@@ -62,6 +62,7 @@ public class FullScreenImage : MonoBehaviour
 			// 1.333 and height 1152.
 			fullScreenTexture.height = Mathf.FloorToInt(fullScreenTexture.width / fullScreenTexture.aspectRatio);
 		}
+		www.Dispose();
 
 		gameObject.GetComponent<UIPanel>().alpha = 1;
 		fullScreenTexture.alpha = 1;

@@ -48,10 +48,11 @@ public abstract class MediaGalleryContent : MonoBehaviour {
 	public void LoadImage()
 	{
 		// Stops any earlier load, so only one coroutine changes loadingCount for this item. A
-		// stopped load never runs its decrement, though, which can leave the gallery's count too
-		// high.
+		// stopped load never runs its decrement, so it is done here; a finished load has cleared
+		// ThumbnailLoadCo.
 		if (ThumbnailLoadCo != null) {
 			StopCoroutine(ThumbnailLoadCo);
+			mediaGallery.loadingCount --;
 		}
 		ThumbnailLoadCo = FetchImageThumbnail();
 		StartCoroutine(ThumbnailLoadCo);
@@ -209,7 +210,9 @@ public abstract class MediaGalleryContent : MonoBehaviour {
 				thumbnailTexture.height = Mathf.FloorToInt(thumbnailTexture.width/aspectRatio);
 			}
 		}
+		www.Dispose();
 		mediaGallery.loadingCount --;
+		ThumbnailLoadCo = null;
 		
 	}	
 

@@ -125,6 +125,17 @@ public class GalleryTests : AppTest
 		Assert.Equal(Gallery.mediaList[1].mediaPath, Gallery.mediaList[1].GetFullPosterPath());
 	}
 
+	[Fact]
+	public void AThumbnailLoadedAgainWhileLoadingLeavesNoLoadCounted()
+	{
+		OpenGallery();
+		Gallery.mediaList[1].LoadImage();
+		Gallery.mediaList[1].LoadImage();
+		Run("wait 1");
+		Assert.Equal(0, Gallery.loadingCount);
+		Assert.Equal(20, Gallery.mediaList[1].thumbnailTexture.mainTexture.width);
+	}
+
 	void AssertShowing(int index)
 	{
 		Assert.Equal(index, View.currentIndex);
