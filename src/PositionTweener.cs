@@ -99,9 +99,6 @@ public class PositionTweener : MonoBehaviour {
         tweenHashTable["from"] = _rectTransform.anchoredPosition3D;
         tweenHashTable["to"] = EndPos;
         iTween.ValueTo(gameObject, tweenHashTable);
-        // The state is set back to OFF right after the tween starts, so the UP and DOWN early
-        // exits never match and every call starts a new tween.
-        _state = AnimState.OFF;
     }
 
     void MoveDown() {
@@ -112,7 +109,6 @@ public class PositionTweener : MonoBehaviour {
         tweenHashTable["from"] = _rectTransform.anchoredPosition3D;
         tweenHashTable["to"] = StartPos;
         iTween.ValueTo(gameObject, tweenHashTable);
-        _state = AnimState.OFF;
     }
 
     enum AnimState {
