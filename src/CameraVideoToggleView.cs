@@ -29,9 +29,19 @@ public class CameraVideoToggleView : MonoBehaviour
             if (!Service<VideoService>.I.IsRecordingEnabled())
                 gameObject.SetActive(false);
 
-            // Stays subscribed so the toggle appears or hides if recording support changes later.
+            // Stays subscribed until destroyed, so the toggle appears or hides if recording support
+            // changes later.
             Service<VideoService>.I.Evt_OnRecordEnabled += OnVideoSupported;
             Service<VideoService>.I.Evt_OnRecordDisabled += OnVideoNotSupported;
+        }
+    }
+
+    public void OnDestroy()
+    {
+        if(Service<VideoService>.I != null)
+        {
+            Service<VideoService>.I.Evt_OnRecordEnabled -= OnVideoSupported;
+            Service<VideoService>.I.Evt_OnRecordDisabled -= OnVideoNotSupported;
         }
     }
 

@@ -22,6 +22,12 @@ public class DisableComponentWhileRecording : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        Service<VideoService>.I.Evt_OnRecordingStart -= RecordingStarted;
+        Service<VideoService>.I.Evt_OnRecordingStop -= RecordingStopped;
+    }
+
     void RecordingStarted()
     {
         // The earlier state is saved so stopping the recording restores it instead of forcing it

@@ -107,6 +107,19 @@ public class GalleryTests : AppTest
 	}
 
 	[Fact]
+	public void ADestroyedDragLockNoLongerDisablesTheDragWhileRecording()
+	{
+		StartAR();
+		DisableComponentWhileRecording dragLock = Player.Find<DisableComponentWhileRecording>();
+		Behaviour drag = dragLock.componentToDisable;
+		Object.Destroy(dragLock.gameObject);
+		Run("track minifig-poster", "wait 1");
+		Run("press TakePosterPhotoGUIController.ToggleToVideo", "press TakePosterPhotoGUIController.StartRecording", "wait 1");
+		Assert.True(Everyplay.IsRecording());
+		Assert.True(drag.enabled);
+	}
+
+	[Fact]
 	public void GalleryListsItemsNewestFirstWithThumbnailsAndMediaPaths()
 	{
 		OpenGallery();
