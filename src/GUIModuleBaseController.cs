@@ -55,6 +55,7 @@ public class GUIModuleBaseController : MonoBehaviour {
 			{
 				// Guided activity is 'special' so move our stuff to the center
 				TransitionOnFromUnderneath();			
+				return;
 			}
 			else
 			{

@@ -55,19 +55,17 @@ public class ScrollView : MonoBehaviour {
 
         if (!isDragging) {
             velocity *= damping;
-            transform.localPosition += Vector3.Scale(velocity, dragScale) * Time.deltaTime;
 
             Vector3 pos = transform.localPosition;
 
-            // x snaps to the nearest page but y uses Ceil, so vertical settling always rounds up
-            // to the next page.
+            // Both axes snap to the nearest page.
             target = pageSize * Mathf.Round(origin.x / pageSize) + targetOffset.x;
             target = Mathf.Clamp(target, xRange.x, xRange.y);
             // Integrates each axis separately; target is shared state read by springFunc, so it
             // must be set right before each call.
             RungeKutta4.Integrate(ref pos.x, ref velocity.x, Time.deltaTime, springFunc);
             
-            target = pageSize * Mathf.Ceil(origin.y / pageSize) + targetOffset.y;
+            target = pageSize * Mathf.Round(origin.y / pageSize) + targetOffset.y;
             target = Mathf.Clamp(target, yRange.x, yRange.y);
             RungeKutta4.Integrate(ref pos.y, ref velocity.y, Time.deltaTime, springFunc);
             

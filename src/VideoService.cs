@@ -293,8 +293,8 @@ public class VideoService : Service<VideoService>
 
     public bool IsReadyForRecording()
     {
-        // True whenever recording is enabled, even if Everyplay itself is not yet ready.
-        return isRecordingEnabled || Everyplay.IsReadyForRecording();
+        // True only while recording is enabled and Everyplay itself is ready.
+        return isRecordingEnabled && Everyplay.IsReadyForRecording();
     }
 
     public bool IsRecordingEnabled()
