@@ -55,6 +55,7 @@ public class ScrollView : MonoBehaviour {
 
         if (!isDragging) {
             velocity *= damping;
+            transform.localPosition += Vector3.Scale(velocity, dragScale) * Time.deltaTime;
 
             Vector3 pos = transform.localPosition;
 
