@@ -208,7 +208,8 @@ public class CharacterTests : AppTest
 		Assert.Equal(viewport.rect.height, viewport.orthographicSize, 4);
 
 		PositionTweener hint = Player.Find<PositionTweener>();
-		Run("press PositionTweener.TweenIn", "wait 0.5");
+		// A second tween in during the first keeps the running tween.
+		Run("press PositionTweener.TweenIn", "wait 0.2", "press PositionTweener.TweenIn", "wait 0.2");
 		Assert.Equal(hint.EndPos, ((RectTransform)hint.transform).anchoredPosition3D);
 		Run("press PositionTweener.TweenOut", "wait 0.5");
 		Assert.Equal(hint.StartPos, ((RectTransform)hint.transform).anchoredPosition3D);

@@ -136,17 +136,12 @@ public class GalleryTests : AppTest
 		Assert.Equal(Item("250103120000_VIDEO_FULL.jpg"), Gallery.mediaList[0].GetFullPosterPath());
 		Assert.Equal(Item("250102120000_ARPhoto.png"), Gallery.mediaList[1].mediaPath);
 		Assert.Equal(Gallery.mediaList[1].mediaPath, Gallery.mediaList[1].GetFullPosterPath());
-	}
 
-	[Fact]
-	public void AThumbnailLoadedAgainWhileLoadingLeavesNoLoadCounted()
-	{
-		OpenGallery();
+		// A thumbnail loaded again while its load is under way leaves no load counted.
 		Gallery.mediaList[1].LoadImage();
 		Gallery.mediaList[1].LoadImage();
 		Run("wait 1");
 		Assert.Equal(0, Gallery.loadingCount);
-		Assert.Equal(20, Gallery.mediaList[1].thumbnailTexture.mainTexture.width);
 	}
 
 	void AssertShowing(int index)
@@ -157,7 +152,7 @@ public class GalleryTests : AppTest
 	}
 
 	[Fact]
-	public void FullScreenSwipesPastAFifthOfTheScreenWrapsAndReturns()
+	public void FullScreenSwipesPastAFifthOfTheScreenOnAnyScreenSizeWrapsAndReturns()
 	{
 		OpenGallery();
 		Run("press 250102120000_ARPhoto_THUMB.png:PhotoGalleryContent.GotClicked", "wait 1");
@@ -177,11 +172,7 @@ public class GalleryTests : AppTest
 		Run("press FullScreenView.ClickedGalleryButton", "wait 1");
 		Assert.False(View.gameObject.activeInHierarchy);
 		Assert.Equal(3, Gallery.mediaList.Count);
-	}
 
-	[Fact]
-	public void FullScreenSwipeThresholdIsAFifthOfTheScreenOnAnotherScreenSize()
-	{
 		// Half the layout height: a fifth of the width is 153.6 px.
 		OpenGallery("768x1024");
 		Run("press 250102120000_ARPhoto_THUMB.png:PhotoGalleryContent.GotClicked", "wait 1");

@@ -270,15 +270,6 @@ public class ScreenTests : AppTest
 	}
 
 	[Fact]
-	public void TweenInAgainWhileTweeningInKeepsTheRunningTween()
-	{
-		StartAR();
-		PositionTweener hint = Player.Find<PositionTweener>();
-		Run("press PositionTweener.TweenIn", "wait 0.2", "press PositionTweener.TweenIn", "wait 0.2");
-		Assert.Equal(hint.EndPos, ((RectTransform)hint.transform).anchoredPosition3D);
-	}
-
-	[Fact]
 	public void RatingButtonHeldOverTwoSecondsAsksForReviewInTheLanguage()
 	{
 		Start(prefs: () => PlayerPrefs.SetString("currentLanguage", "Danish"));
