@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 10, 12-16, 18 and 20: pick camera mode, AR photo, wrong poster, selector, countdown, photos, non-AR (11 in ScreenTests, 19 in CharacterTests).</summary>
+/// <summary>Pick camera mode, AR photo, wrong poster, selector, countdown, photos, non-AR.</summary>
 public class ARPhotoTests : AppTest
 {
 	static ScanningOutlineController Outline { get { return Gui.arPhotoGUIController.outlineController; } }

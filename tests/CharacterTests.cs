@@ -1,4 +1,4 @@
-// Jobs 39-40 and 19: character effects on animation events (one test per controller family; the Santa
+// Character effects on animation events (one test per controller family; the Santa
 // family's is make a wish's), the visual helpers, and the rules they rest on: pause and resume, stop and
 // reset, MaterialFade.
 using System.Linq;

@@ -1,4 +1,4 @@
-// Remote config (JOBS 7-9): LegoConfigService with the content server, its PlayerPrefs cache, the
+// Remote config: LegoConfigService with the content server, its PlayerPrefs cache, the
 // kill-switch / minimum-version alert and the sunset popup.
 using System;
 using System.Collections.Generic;
@@ -134,7 +134,7 @@ public class ConfigTests : AppTest
 	[Fact]
 	public void GetMaxAgeReadsCacheControl()
 	{
-		// The server always sends max-age (read through the job above); absent and malformed only here.
+		// The server always sends max-age (read through the test above); absent and malformed only here.
 		Start(server: false);
 		MethodInfo method = typeof(LegoConfigService).GetMethod("GetMaxAge", BindingFlags.Instance | BindingFlags.NonPublic);
 		Func<string, long> maxAge = value => (long)method.Invoke(Service<LegoConfigService>.I, new object[] {

@@ -1,4 +1,4 @@
-// Jobs 17 and 27-32: record a video, and the gallery (open, full screen, play, delete, save, leave);
+// Record a video, and the gallery (open, full screen, play, delete, save, leave);
 // and the rules they rest on.
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 21-23: Nexo's pre-scan and power selector (select, download, countdown, photo, the camera's
+// Nexo's pre-scan and power selector (select, download, countdown, photo, the camera's
 // near plane), the two-part poster and TargetManager, and text recognition.
 using System.Collections.Generic;
 using System.Linq;

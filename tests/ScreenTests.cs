@@ -1,4 +1,4 @@
-// Jobs 33-38: catalog, instructions (and 11, their first run), settings, language, terms and credits,
+// The catalog, instructions (and their first run), settings, language, terms and credits,
 // rating; and the rules they rest on.
 using System.Collections.Generic;
 using System.Linq;
