@@ -47,16 +47,16 @@ public class AnimatedTextureUV : MonoBehaviour
         int index = Mathf.FloorToInt(time * framesPerSecond);
         index = index % (uvAnimationTileX * uvAnimationTileY);
 
-        Vector2 uvOffset = new Vector2(1.0f / uvAnimationTileX, 1.0f / uvAnimationTileY);
+        Vector2 tileSize = new Vector2(1.0f / uvAnimationTileX, 1.0f / uvAnimationTileY);
         float u = index % uvAnimationTileX;
         float v = index / uvAnimationTileX;
 
         // V is flipped since UV origin is bottom-left; e.g. 24x1, index 5 gives offset (5/24, 0),
         // scale (1/24, 1).
-        Vector2 offset = new Vector2(u * uvOffset.x, 1.0f - uvOffset.y - v * uvOffset.y);
+        Vector2 offset = new Vector2(u * tileSize.x, 1.0f - tileSize.y - v * tileSize.y);
 
         // Renderer.material creates a per-object material copy on first access.
         GetComponent<Renderer>().material.SetTextureOffset("_MainTex", offset);
-        GetComponent<Renderer>().material.SetTextureScale("_MainTex", uvOffset);
+        GetComponent<Renderer>().material.SetTextureScale("_MainTex", tileSize);
     }
 }

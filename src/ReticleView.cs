@@ -11,18 +11,18 @@ public class ReticleView : MonoBehaviour {
     public GhostView rotateIcon;
     public Animator SwirlAnim;
     private bool visible = false;
-    private bool hasRotated = false;
+    private bool hasSeenRotateIcon = false;
 
     public void Start() {
         // The PlayerPrefs flag keeps the rotate hint from showing again after it has been shown
         // once.
-        hasRotated = PlayerPrefs.GetInt("hasSeenRotateIcon", 0) == 1;
+        hasSeenRotateIcon = PlayerPrefs.GetInt("hasSeenRotateIcon", 0) == 1;
     }
 
     public void TriggerFadeIn() {
         if (this.gameObject.activeInHierarchy) {
             visible = true;
-            if (!hasRotated) {
+            if (!hasSeenRotateIcon) {
                 rotateIcon.TriggerFadeIn();
                 StartCoroutine(WaitThenFadeRotateIcon());
             } else {
@@ -36,7 +36,7 @@ public class ReticleView : MonoBehaviour {
         yield return new WaitForSeconds(3f);
         rotateIcon.TriggerFadeOut();
         yield return new WaitForSeconds(rotateIcon.FadeTime);
-        hasRotated = true;
+        hasSeenRotateIcon = true;
         PlayerPrefs.SetInt("hasSeenRotateIcon", 1);
         PlayerPrefs.Save();
         // The frame appears only if the reticle was not hidden while the hint was showing.

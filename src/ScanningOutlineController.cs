@@ -94,8 +94,8 @@ public class ScanningOutlineController : MonoBehaviour {
             var selectedCharacter = guiController.GetController().selectedCharacter;
             // LongTrackingLost is set only when a selected character needs its animation reset,
             // letting the panel animator play an extra state.
-            bool LongTrackingLost = selectedCharacter != null && selectedCharacter.needsToResetAnimation;
-            scannerPanelAnimator.SetBool("LongTrackingLost", LongTrackingLost);
+            bool longTrackingLost = selectedCharacter != null && selectedCharacter.needsToResetAnimation;
+            scannerPanelAnimator.SetBool("LongTrackingLost", longTrackingLost);
             scannerPanelAnimator.SetBool("ShouldBeVisible", true);
         }
         else {

@@ -94,11 +94,11 @@ public class ScrollView : MonoBehaviour {
                     0
                 );
 
-                Vector3 c = origin + Vector3.Scale(pos, dragScale);
-                c.x = ClampSmoothly(xRange.x, xRange.y, c.x);
-                c.y = ClampSmoothly(yRange.x, yRange.y, c.y);
+                Vector3 dragPosition = origin + Vector3.Scale(pos, dragScale);
+                dragPosition.x = ClampSmoothly(xRange.x, xRange.y, dragPosition.x);
+                dragPosition.y = ClampSmoothly(yRange.x, yRange.y, dragPosition.y);
 
-                transform.localPosition = origin + Vector3.Scale(c - origin, dragScale);
+                transform.localPosition = origin + Vector3.Scale(dragPosition - origin, dragScale);
             }
             else if (gesture.Phase == ContinuousGesturePhase.Ended) {
                 isDragging = false;
@@ -182,9 +182,9 @@ public class ScrollView : MonoBehaviour {
         Vector2 transformDir = new Vector2(dragScale.x, dragScale.y);
         transformDir.x *= Mathf.Round(obj.transform.localPosition.x / pageSize);
         transformDir.y *= Mathf.Round(obj.transform.localPosition.y / pageSize);
-        int mag = Mathf.RoundToInt(transformDir.magnitude);
+        int pageIndex = Mathf.RoundToInt(transformDir.magnitude);
         // Keys are page indices, so two objects on the same page make Add throw on a duplicate
         // key.
-        scrollDelegates.Add(mag, listener);
+        scrollDelegates.Add(pageIndex, listener);
     }
 }

@@ -133,21 +133,21 @@ public class SettingsGUIController : GUIModuleBaseController
         {
             this.DeleteDownloadsButton.SetActive(true);
 
-            Vector3 upperStartingPoint = new Vector3(0, -this.ButtonSpacing, 0);
-            Vector3 lowerStartingPoint = new Vector3(0, this.ButtonSpacing, 0);
+            Vector3 lowerGroupPosition = new Vector3(0, -this.ButtonSpacing, 0);
+            Vector3 upperGroupPosition = new Vector3(0, this.ButtonSpacing, 0);
             // Tweens only when the button is actually visible in the hierarchy; otherwise the
             // groups snap into place.
             if( this.DeleteDownloadsButton.activeInHierarchy )
             {
-                this.TweenOptions["position"] = upperStartingPoint;
+                this.TweenOptions["position"] = lowerGroupPosition;
                 iTween.MoveTo(this.LowerButtonGroup, this.TweenOptions);
-                this.TweenOptions["position"] = lowerStartingPoint;
+                this.TweenOptions["position"] = upperGroupPosition;
                 iTween.MoveTo(this.UpperButtonGroup, this.TweenOptions);
             }
             else
             {
-                this.LowerButtonGroup.transform.localPosition = upperStartingPoint;
-                this.UpperButtonGroup.transform.localPosition = lowerStartingPoint;
+                this.LowerButtonGroup.transform.localPosition = lowerGroupPosition;
+                this.UpperButtonGroup.transform.localPosition = upperGroupPosition;
             }
         }
     }
