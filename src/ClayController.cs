@@ -37,14 +37,14 @@ public class ClayController : MinifigController
 
 		// The index advances once per played clip and must stay below movementClips.Length.
 		// AnimEvent_SetMovementIndex, stop and reset move it back.
-		this.audioController.PlayClipOnLayer(0, this.movementClips[this.currMovementIndex]);
+		this.audioController.PlayClipOnLayer(movementLayer, this.movementClips[this.currMovementIndex]);
 		this.currMovementIndex ++;
 		this.lastTimePlayedClip = Time.timeSinceLevelLoad;
 	}
 
 	public void AnimEvent_PlayGloblinClip()
 	{
-		this.audioController.PlayClipOnLayer(1, this.globlinClip);
+		this.audioController.PlayClipOnLayer(globlinLayer, this.globlinClip);
 	}
 
 	public void AnimEvent_SetMovementIndex(int index)

@@ -21,11 +21,7 @@ public class GUIModuleBaseController : MonoBehaviour {
 	internal float distanceBetweenPanels = 1612f;
     private float durationScaler = 0.45f;
 
-    /// <summary>
-    /// Ease type picked by numeric index into iTween.EaseType. Reordering that enum would change
-    /// the curve.
-    /// </summary>
-    protected iTween.EaseType easeType = (iTween.EaseType)33;
+    protected iTween.EaseType easeType = iTween.EaseType.customCurve;
 
     public GUIModuleBaseController()
     {
