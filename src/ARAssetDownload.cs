@@ -113,9 +113,7 @@ public class ARAssetDownload : MonoBehaviour
         }
 
         CheckingDownloadStatus = false;
-        NativeDownload.Status status = NativeDownload.Status.None;
-        float progress = NativeDownload.GetProgress(loader.GetAssetUrl());
-        SetGuiToCurrentStatus(status, progress);
+        SetGuiToCurrentStatus(NativeDownload.Status.None, NativeDownload.GetProgress(loader.GetAssetUrl()));
     }
 
     // This method allows us to kickstart a download if it isn't running yet
@@ -257,8 +255,7 @@ public class ARAssetDownload : MonoBehaviour
 
     private void SetGuiToCurrentStatus(NativeDownload.Status status, string url, bool alertMinifig = true)
     {
-        float progress = NativeDownload.GetProgress(url);
-        SetGuiToCurrentStatus(status, progress, alertMinifig);
+        SetGuiToCurrentStatus(status, NativeDownload.GetProgress(url), alertMinifig);
     }
 
     /// <summary>

@@ -122,8 +122,7 @@ public class ARAssetLoader : MonoBehaviour
             }
 
             _bundle = www.assetBundle;
-            Object loadedContent = www.assetBundle.mainAsset;
-            InitCharacter(loadedContent);
+            InitCharacter(www.assetBundle.mainAsset);
         }
 
         _loading = false;

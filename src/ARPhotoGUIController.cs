@@ -119,9 +119,8 @@ public class ARPhotoGUIController : TakePosterPhotoGUIController {
 		videoToggle.SetEnabled(false);
 		outlineController.ShowCenterButton(true, 0.25f, ScanningOutlineController.ButtonType.SELECT);
 		if (characterToScrollTo != null) {
-			Vector3 position = characterToScrollTo.scrollAsset.transform.localPosition;
-			// Scrolls by the negated local x so the character ends up centred.
-			scroller.SetX(-position.x);
+						// Scrolls by the negated local x so the character ends up centred.
+			scroller.SetX(-characterToScrollTo.scrollAsset.transform.localPosition.x);
 		}
 	}
 
@@ -138,8 +137,7 @@ public class ARPhotoGUIController : TakePosterPhotoGUIController {
 		if (scroller.selected != null) {
 			Service<AudioService>.I.PlayButtonClick();
 			SelectableMinifig selectedMinifig = scroller.selected.GetComponent<SelectableMinifig>();
-			ARCharacter character = selectedMinifig.character;
-			GetController().SetSelectedCharacter(character);
+			GetController().SetSelectedCharacter(selectedMinifig.character);
 			CloseCharacterSelection();
 		}
 	}

@@ -58,8 +58,7 @@ public class AnimatorController : IAnimatorController {
             AnimatorStateInfo currentState = anim.GetCurrentAnimatorStateInfo(0);
             // Position within the current loop of layer 0. For example, normalizedTime 2.25 on a 4
             // s clip gives 0.25 × 4 = 1 s into the audio.
-            float animT = (currentState.normalizedTime % 1) * currentState.length;
-            source.time = animT;
+            source.time = (currentState.normalizedTime % 1) * currentState.length;
         }
     }
 

@@ -69,8 +69,7 @@ public class CameraController : MonoBehaviour
 					int thisX = (i % portraitWidth);
 					int thisY = (i / portraitWidth);
 					int invertY = portraitHeight - 1 - thisY;
-					int newX = thisX;
-					int newPosInArray = newX * portraitHeight + invertY;                
+					int newPosInArray = thisX * portraitHeight + invertY;                
 					output[newPosInArray] = input[i];
 				}
 
@@ -96,7 +95,7 @@ public class CameraController : MonoBehaviour
 		ratio = Screen.height / 2048f;
 		width = Mathf.FloorToInt(ratio * cameraMask.width);
 		height = Mathf.FloorToInt(ratio * cameraMask.height);
-		startX = Mathf.FloorToInt((float)((Screen.width - width) / 2));
+		startX = Mathf.FloorToInt((Screen.width - width) / 2);
 		// Converts the mask's vertical offset in the layout into screen pixels for the capture
 		// origin.
 		startY = Mathf.FloorToInt(((2048 - cameraMask.height) / 2 + cameraMask.transform.localPosition.y) * ratio);

@@ -227,7 +227,6 @@ public class LegoConfigService : Service<LegoConfigService>
     {
         string country = LorreVexLocalization.instance.Get("lego-locale");
         string urlFormat = "https://config.example/{0}/go/{1}/2/{2}?format=json";
-        string url = string.Format(urlFormat, country, goNumber, TargetPlatform);
-        return url;
+        return string.Format(urlFormat, country, goNumber, TargetPlatform);
     }
 }

@@ -179,7 +179,7 @@ public class MediaGallery : MonoBehaviour {
 					// "VIDEO" would be loaded as a video.
 					bool isVideo = f.Name.Contains("VIDEO");
 					GameObject prefab = isVideo ? videoContentPrefab : photoContentPrefab;
-					GameObject tempGalleryContent = Instantiate(prefab) as GameObject;
+					GameObject tempGalleryContent = Instantiate(prefab);
 					tempGalleryContent.name = f.Name;
 					tempGalleryContent.transform.parent = galleryTable.transform;
 					Vector3 temp = tempGalleryContent.transform.localPosition;
@@ -290,8 +290,7 @@ public class MediaGallery : MonoBehaviour {
 		
 		for(int i=0;i<this.mediaList.Count;i++)
 		{
-			MediaGalleryContent temp = this.mediaList[i];
-			temp.StartMultiSelection();
+			this.mediaList[i].StartMultiSelection();
 		}
 		UpdateSaveAndDeleteButtons();
 		RefreshGallery();
@@ -303,8 +302,7 @@ public class MediaGallery : MonoBehaviour {
 
 		for(int i=0;i<this.mediaList.Count;i++)
 		{
-			MediaGalleryContent temp = this.mediaList[i];
-			temp.StopMultiSelection();			
+			this.mediaList[i].StopMultiSelection();			
 		}
 		UpdateSaveAndDeleteButtons();
 		RefreshGallery();
@@ -411,8 +409,7 @@ public class MediaGallery : MonoBehaviour {
 	}
 
 	public string GetVideoPreviewNameFromThumbnailName(string input) {
-		string response = input.Replace("THUMB", "FULL");
-		return response;
+		return input.Replace("THUMB", "FULL");
 	}
 
 	public void SaveImageToPhone ()

@@ -130,15 +130,13 @@ public abstract class MediaGalleryContent : MonoBehaviour {
 	
 	protected void HandleMultiSelection()
 	{
-		bool temp = true;
-
 		MySingleton<MasterController>.instance.audioPlayer.PlayAudioClip(AudioPlayer.AudioClipName.GalleryContentSelect,true);
 
 		if(isSelected==false)
 		{
 			SelectImage();
 		}
-		else if (isSelected == temp)
+		else if (isSelected == true)
 		{
 			UnselectImage();
 		}

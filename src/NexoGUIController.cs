@@ -103,8 +103,7 @@ public class NexoGUIController : TakePosterPhotoGUIController
         // put it at x = 3000.
         float downloadAreaOffset = nexoController.NexoPowers.Length * this.Scroller.pageSize;
 
-        Vector3 pos = new Vector3(downloadAreaOffset, 0, 0);
-        this.DownloadAllView.transform.localPosition = pos;
+        this.DownloadAllView.transform.localPosition = new Vector3(downloadAreaOffset, 0, 0);
         this.DownloadAllView.UpdateWidth(-downloadAreaOffset);
 
         // Scrolling runs from 0 down to minus the download area offset, which is the reverse of
@@ -144,8 +143,7 @@ public class NexoGUIController : TakePosterPhotoGUIController
 			{
 				if(power.Holder == powerToScrollTo)
 				{
-					var localPos = power.transform.localPosition;
-					Scroller.SetX(-localPos.x);
+					Scroller.SetX(-power.transform.localPosition.x);
 					break;
 				}
 			}

@@ -101,8 +101,7 @@ public class TakePhotoGUIController : GUIModuleBaseController {
 	{
 		// TRIGGERAUTO runs a single autofocus pass. A false return means the device does not
 		// support that mode.
-		bool focusMode = CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_TRIGGERAUTO);
-        if (!focusMode) {
+		if (!CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_TRIGGERAUTO)) {
             UnityEngine.Debug.Log("Failed to set focus mode (unsupported mode).");
         }
 	}

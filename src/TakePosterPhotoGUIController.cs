@@ -153,16 +153,14 @@ public class TakePosterPhotoGUIController : TakePhotoGUIController
 		// setup timer so it animates when it comes on
 		if (videoTimer != null)
 		{
-			var timerAnim = videoTimer.GetComponent<Animator>();
-			timerAnim.SetBool("TimerShouldShow", true);
+			videoTimer.GetComponent<Animator>().SetBool("TimerShouldShow", true);
 		}
 	}
 	protected void HideTimer()
 	{
 		if (videoTimer != null)
 		{
-			var timerAnim = videoTimer.GetComponent<Animator>();
-			timerAnim.SetBool("TimerShouldShow", false);
+			videoTimer.GetComponent<Animator>().SetBool("TimerShouldShow", false);
 		}
 	}
 	
@@ -171,8 +169,7 @@ public class TakePosterPhotoGUIController : TakePhotoGUIController
 		// The countdown animates in only while its timer still has seconds left.
 		if (countdownTimer != null && countdownTimer.seconds > 0)
 		{
-			var timerAnim = countdownTimer.GetComponent<Animator>();
-			timerAnim.SetBool("TimerShouldShow", true);
+			countdownTimer.GetComponent<Animator>().SetBool("TimerShouldShow", true);
 		}
 	}
 
@@ -180,8 +177,7 @@ public class TakePosterPhotoGUIController : TakePhotoGUIController
 	{
 		if (countdownTimer != null)
 		{
-			var timerAnim = countdownTimer.GetComponent<Animator>();
-			timerAnim.SetBool("TimerShouldShow", false);
+			countdownTimer.GetComponent<Animator>().SetBool("TimerShouldShow", false);
 		}
 	}
 	

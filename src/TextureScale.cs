@@ -162,9 +162,7 @@ public class TextureScale {
 						Mathf.RoundToInt(input.height / scaleFactor),
 						FilterMode.Bilinear,
 						output);
-		// Despite the variable name, the data is encoded and written as PNG.
-		byte[] jpgData = output.EncodeToPNG();
-		System.IO.File.WriteAllBytes(destinationFileName, jpgData);
+		System.IO.File.WriteAllBytes(destinationFileName, output.EncodeToPNG());
 		Object.Destroy(output);
 
 	}
@@ -191,8 +189,8 @@ public class TextureScale {
 			Debug.LogWarning("before scaling down. width: "+texture.width+" height: "+texture.height+" byte data length: "+fileData.Length);
 			TextureScale.Bilinear(
 							texture,
-			           Mathf.FloorToInt((float)(texture.width / (float)scaleFactor)),
-			           Mathf.FloorToInt((float)(texture.height / (float)scaleFactor))
+			           Mathf.FloorToInt(texture.width / scaleFactor),
+			           Mathf.FloorToInt(texture.height / scaleFactor)
 			);
 			fileData = texture.EncodeToPNG();
 			File.WriteAllBytes(destinationFileName, fileData);

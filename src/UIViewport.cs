@@ -32,10 +32,10 @@ public class UIViewport : MonoBehaviour
                 // Screen y grows upward, so br.y is the bottom edge. On a 1000x800 screen, tl
                 // (100,600) and br (500,200) give rect (0.1, 0.25, 0.4, 0.5).
                 Rect rect = new Rect(
-                    tl.x / (float)Screen.width,
-                    br.y / (float)Screen.height,
-                    (br.x - tl.x) / (float)Screen.width,
-                    (tl.y - br.y) / (float)Screen.height);
+                    tl.x / Screen.width,
+                    br.y / Screen.height,
+                    (br.x - tl.x) / Screen.width,
+                    (tl.y - br.y) / Screen.height);
 
                 // Orthographic size follows the height fraction: fullSize 1 and height 0.5 give
                 // 0.5.

@@ -196,8 +196,7 @@ public class VideoService : Service<VideoService>
 
     public void PlayLastRecording()
     {
-        string file = FindLastRecordingPath();
-        PlayFullScreenVideo(file);
+        PlayFullScreenVideo(FindLastRecordingPath());
     }
 
     public void PlayFullScreenVideo(string path)
@@ -246,8 +245,7 @@ public class VideoService : Service<VideoService>
         Evt_OnRecordingStart();
         currentlyRecording = true;
 
-        IEnumerator co = TakeRandomThumbnail();
-        StartCoroutine(co);
+        StartCoroutine(TakeRandomThumbnail());
     }
 
     public void RecordingStoppedDelegate()
