@@ -119,7 +119,7 @@ public class ARPhotoGUIController : TakePosterPhotoGUIController {
 		videoToggle.SetEnabled(false);
 		outlineController.ShowCenterButton(true, 0.25f, ScanningOutlineController.ButtonType.SELECT);
 		if (characterToScrollTo != null) {
-						// Scrolls by the negated local x so the character ends up centred.
+			// Scrolls by the negated local x so the character ends up centred.
 			scroller.SetX(-characterToScrollTo.scrollAsset.transform.localPosition.x);
 		}
 	}

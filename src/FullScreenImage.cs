@@ -13,14 +13,14 @@ public class FullScreenImage : MonoBehaviour
 	
 	public void LoadMedia(MediaGalleryContent content)
 	{
-		string tempPath = content.mediaPath;
+		string mediaPath = content.mediaPath;
 
 		// Only a lowercase ".mp4" suffix counts as a movie; moviePath keeps its old value for
 		// non-movie items.
-		if(tempPath.Length > 4 && tempPath.Substring(tempPath.Length-4) == ".mp4")
+		if(mediaPath.Length > 4 && mediaPath.Substring(mediaPath.Length-4) == ".mp4")
 		{
 			videoPlayButton.gameObject.SetActive(true);
-			moviePath = tempPath;
+			moviePath = mediaPath;
 		}
 		else
 		{
@@ -57,7 +57,7 @@ public class FullScreenImage : MonoBehaviour
 				DestroyImmediate(fullScreenTexture.mainTexture, false);
 			}
 			fullScreenTexture.mainTexture = www.texture;
-			fullScreenTexture.aspectRatio = (float)www.texture.width / (float)www.texture.height;
+			fullScreenTexture.aspectRatio = (float)www.texture.width / www.texture.height;
 			// Height follows the fixed width, e.g. width 1536 with a 4:3 picture gives aspect
 			// 1.333 and height 1152.
 			fullScreenTexture.height = Mathf.FloorToInt(fullScreenTexture.width / fullScreenTexture.aspectRatio);

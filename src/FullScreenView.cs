@@ -83,8 +83,8 @@ public class FullScreenView : MonoBehaviour {
 			iTween.Stop(movingHolder.gameObject);
 
 
-			FingerGestures.Finger fing = gesture.Fingers[0];
-			dragFingerIndex = fing.Index;
+			FingerGestures.Finger finger = gesture.Fingers[0];
+			dragFingerIndex = finger.Index;
 
 			originX = movingHolder.localPosition.x;
 
@@ -99,9 +99,9 @@ public class FullScreenView : MonoBehaviour {
 		}
 		else
 		{
-			FingerGestures.Finger fing = gesture.Fingers[0];
+			FingerGestures.Finger finger = gesture.Fingers[0];
 
-			if(fing.Index == dragFingerIndex)
+			if(finger.Index == dragFingerIndex)
 			{
 				if(gesture.Phase == ContinuousGesturePhase.Updated)
 				{

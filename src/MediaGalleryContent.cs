@@ -136,7 +136,7 @@ public abstract class MediaGalleryContent : MonoBehaviour {
 		{
 			SelectImage();
 		}
-		else if (isSelected == true)
+		else if (isSelected)
 		{
 			UnselectImage();
 		}
@@ -192,7 +192,7 @@ public abstract class MediaGalleryContent : MonoBehaviour {
 			thumbnailTexture.mainTexture = www.texture;
 			thumbnailTexture.gameObject.SetActive(true);
 			
-			float aspectRatio = (float)www.texture.width/(float)www.texture.height;
+			float aspectRatio = (float)www.texture.width/www.texture.height;
 			
 			int thumbnailBoxWidthHeight = thumbnailTexture.width;
 			

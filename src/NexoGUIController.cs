@@ -72,8 +72,7 @@ public class NexoGUIController : TakePosterPhotoGUIController
             scrollable.Scroller = Scroller;
             
             // Pages sit one pageSize apart: with pageSize 1000, power 2 sits at x = 2000.
-            Vector3 scrollableOffset = new Vector3(i * this.Scroller.pageSize, 0, 0);
-            power.transform.localPosition = scrollableOffset;
+            power.transform.localPosition = new Vector3(i * this.Scroller.pageSize, 0, 0);
 
             ARAssetLoader loader = nexoController.NexoPowers[i].PowerHolder.GetComponent<ARAssetLoader>();
             // Only powers not bundled with the app keep their ARAssetDownload and are listed in
@@ -164,9 +163,7 @@ public class NexoGUIController : TakePosterPhotoGUIController
 		{
 			Service<AudioService>.I.PlayButtonClick();
 			SelectableNexoPower power = Scroller.selected.GetComponent<SelectableNexoPower>();
-			ARCharacter character = power.Holder;
-
-			GetController().SetSelectedCharacter( character );
+			GetController().SetSelectedCharacter( power.Holder );
 
 			CloseCharacterSelection();
 

@@ -88,13 +88,13 @@ public class ScrollView : MonoBehaviour {
         }
         else if (finger.Index == dragFingerIndex) {
             if (gesture.Phase == ContinuousGesturePhase.Updated) {
-                Vector3 pos = new Vector3(
+                Vector3 dragDelta = new Vector3(
                     gesture.TotalMove.x / screenScale,
                     gesture.TotalMove.y / screenScale,
                     0
                 );
 
-                Vector3 dragPosition = origin + Vector3.Scale(pos, dragScale);
+                Vector3 dragPosition = origin + Vector3.Scale(dragDelta, dragScale);
                 dragPosition.x = ClampSmoothly(xRange.x, xRange.y, dragPosition.x);
                 dragPosition.y = ClampSmoothly(yRange.x, yRange.y, dragPosition.y);
 

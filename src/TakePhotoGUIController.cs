@@ -118,8 +118,8 @@ public class TakePhotoGUIController : GUIModuleBaseController {
 		{
 			// Passing true also collects widgets on inactive children, so overlays that are
 			// switched off still get their state set.
-			var aWidgets = hideObject.GetComponentsInChildren<UIWidget>(true);
-			foreach(UIWidget widget in aWidgets)
+			var widgets = hideObject.GetComponentsInChildren<UIWidget>(true);
+			foreach(UIWidget widget in widgets)
 			{
 				widget.enabled = yesNo;
 			}
